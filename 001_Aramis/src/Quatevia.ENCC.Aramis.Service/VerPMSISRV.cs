@@ -23,6 +23,7 @@ namespace Quatevia.ENCC.Aramis.Service
       FichierCorresp = 2,
       FichierPatient = 3,
       ValeurNull = -1,
+      FichierCorrepondanceUmSac = FichierCorresp, SaisieManuel = Manuel, Aucun = ValeurNull,
     }
 
     #region NbRhsErrFormat

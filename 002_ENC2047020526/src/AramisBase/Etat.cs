@@ -7,7 +7,7 @@ using Quatevia.ENCC.AramisBase.SERVICE;
 using System.Windows.Forms;
 
 
-namespace Quatevia.ENCC.AramisBase
+namespace Quatevia.ENCC.AramisBase.SERVICE
 {
     public static class Etat
     {

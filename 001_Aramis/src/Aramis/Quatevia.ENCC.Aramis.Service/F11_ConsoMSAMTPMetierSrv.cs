@@ -10,7 +10,7 @@ using System.Configuration;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.AramisBase.Common;
 
 namespace Quatevia.ENCC.Aramis.Service

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.AramisBase.Common;
 using System.Data;
 using Quatevia.ENCC.AramisBase.SERVICE;

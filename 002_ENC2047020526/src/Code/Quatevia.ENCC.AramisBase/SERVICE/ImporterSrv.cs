@@ -395,7 +395,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         public string RecupereFichierValiderEPmsi(String finess, ref Periode periodeChoisie, String signatureArchiv, String nomArchiv, String dossiersauvegardePMSI, String dossiersauvegardeLAMBDA)
         {
 
-            ePmsiInfo.Archive archivePMSI = null;
+            Quatevia.ePMSI.ePmsiInfo.Archive archivePMSI = null;
             String CheminDataPmsiDecompresse = null;
             try
             {

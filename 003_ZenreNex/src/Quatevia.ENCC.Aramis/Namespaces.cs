@@ -1,0 +1,2 @@
+namespace Quatevia.ENCC.AramisBase.DAO { }
+namespace Quatevia.ENCC.AramisBase.IHM.CommonIHM { }
