@@ -28,18 +28,18 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
     }
 
     /// <summary>
-    /// Numéro utilisé pour identifier les séjours.
+    /// Numéro utilisé pour identifier les séjours ; les noms d'une même valeur désignent le même numéro.
     /// </summary>
     public enum TypeIdentSejour
     {
         NumSejourPMSI,
         NumAdminPMSI,
         NumSejInterne,
-        NumSejourSSR,
-        NumAdmin,
-        NumInterneAramis,
-        NumeroSejourSSR,
-        NumeroSejourInterneAramis,
+        NumSejourSSR = NumSejourPMSI,
+        NumAdmin = NumAdminPMSI,
+        NumInterneAramis = NumSejInterne,
+        NumeroSejourSSR = NumSejourPMSI,
+        NumeroSejourInterneAramis = NumSejInterne,
         CLE_PMSI,
         FINUM,
         NDA,
