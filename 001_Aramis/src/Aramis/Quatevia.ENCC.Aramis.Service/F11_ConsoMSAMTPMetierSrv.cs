@@ -147,7 +147,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligne, true, numeroLigne);
                             ligneavecerreur = true;
                         }
-                        else if(ccamSrv.VerifExist(valeurs[CODECDARR]) || csarrSrv.VerifExist(valeurs[CODECDARR]))
+                        else if(valeurs.Length <= CODECDARR || ccamSrv.VerifExist(valeurs[CODECDARR]) || csarrSrv.VerifExist(valeurs[CODECDARR]))
                         {
                             if (!controleNombreChamp(ligne, 10))
                             {
@@ -382,7 +382,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
 
                             //6 SA Plateau technique
-                            if (controlChampNonNull(valeurs[SAMTP]))
+                            if (valeurs.Length > SAMTP && controlChampNonNull(valeurs[SAMTP]))
                             {
                                 bool existe = false;
                                 foreach (SA it in lstsamtp)

@@ -165,6 +165,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (erreur == false)
                 {
                     rhsSrv.MiseAjourNumSejourInterneAramis(nomfichier);
+                    ListeTousRHS_Dico = null;
                 }
 
                 // Suppression table temporaire

@@ -173,24 +173,6 @@ namespace Quatevia.ENCC.Aramis.Service
                                     lstIdSej.Add(parts[0] + ";" + parts[1]);
                                 }
                             }
-
-                            //Controle Services
-                            foreach (SA sa in CodeSaAvecDrt)
-                            {
-                                bool tr2 = false;
-                                foreach (string codesa in lstCodeSA)
-                                {
-                                    if (codesa == sa.Numero)
-                                    {
-                                        tr2 = true;
-                                    }
-                                }
-                                if (tr2 == false)
-                                {
-                                    AjouterErreurDsControl(ref _dsControl, "F12-C04", Controle.LIB_F12_C04, sa.Numero, true, numligne);
-                                    ligneEnEreu = true;
-                                }
-                            }
                         }
 
                         if (!ligneEnEreu)
@@ -209,6 +191,24 @@ namespace Quatevia.ENCC.Aramis.Service
 
                     }
 
+                }
+
+                //Controle Services
+                foreach (SA sa in CodeSaAvecDrt)
+                {
+                    bool tr2 = false;
+                    foreach (string codesa in lstCodeSA)
+                    {
+                        if (codesa == sa.Numero)
+                        {
+                            tr2 = true;
+                        }
+                    }
+                    if (tr2 == false)
+                    {
+                        AjouterErreurDsControl(ref _dsControl, "F12-C04", Controle.LIB_F12_C04, sa.Numero, true, numligne);
+                        erreur = true;
+                    }
                 }
 
                 //'On apppelle la procédure qui enregistre l'état en cours du fichier dans la base SQLITE

@@ -28,22 +28,23 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
     }
 
     /// <summary>
-    /// Numéro utilisé pour identifier les séjours.
+    /// Numéro utilisé pour identifier les séjours : numéro de séjour SSR (PMSI), numéro administratif
+    /// ou numéro interne ; les autres noms désignent les mêmes numéros.
     /// </summary>
     public enum TypeIdentSejour
     {
-        NumSejourPMSI,
-        NumAdminPMSI,
-        NumSejInterne,
-        NumSejourSSR,
-        NumAdmin,
-        NumInterneAramis,
-        NumeroSejourSSR,
-        NumeroSejourInterneAramis,
-        CLE_PMSI,
-        FINUM,
-        NDA,
-        NumDossier
+        NumSejourPMSI = 0,
+        NumAdminPMSI = 1,
+        NumSejInterne = 2,
+        NumSejourSSR = NumSejourPMSI,
+        NumAdmin = NumAdminPMSI,
+        NumInterneAramis = NumSejInterne,
+        NumeroSejourSSR = NumSejourPMSI,
+        NumeroSejourInterneAramis = NumSejInterne,
+        CLE_PMSI = NumSejourPMSI,
+        FINUM = 3,
+        NDA = 4,
+        NumDossier = 5
     }
 
     /// <summary>

@@ -123,7 +123,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             if (!string.IsNullOrEmpty(lstRHSSejour[iCntTabvalseSej].DatesPresences))
                             {
                                 string tmp = lstRHSSejour[iCntTabvalseSej].DatesPresences.Substring(lstRHSSejour[iCntTabvalseSej].DatesPresences.Length - 9, 8);
-                                lstRHSSejour[iCntTabvalseSej].DateSortie = Convert.ToDateTime(tmp.Substring(6, 2) + "/" + tmp.Substring(4, 2) + "/" + tmp.Substring(0, 4));
+                                lstRHSSejour[iCntTabvalseSej].DateSortie = DateTime.ParseExact(tmp, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                             }
                             else
                             {
