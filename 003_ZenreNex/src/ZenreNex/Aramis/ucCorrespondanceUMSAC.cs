@@ -189,7 +189,7 @@ namespace Quatevia.ENCC.Aramis
                     _dsControl = new dsControle();
                     _dsControl = umsacsrv.ControleListSA(_ListeSa);
                     FileInfo fiRaw = new FileInfo(_repTrav + ConfigurationManager.AppSettings["RAPPORT_UMSAC"] + ".html");
-                    FileInfo fi = new FileInfo(fiRaw.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                    FileInfo fi = new FileInfo(fiRaw.FullName.Replace(".html", "_SYNTH.csv"));
                     umsacsrv.GenererCSVStandard(_dsControl, fi.FullName);
                     _nbErreurBloquant = 0;
                     _nbErreurnonBloquant = 0;
@@ -212,7 +212,7 @@ namespace Quatevia.ENCC.Aramis
                         MessageEnc.MessageError("Import", Message.ERREUR_BLOQUANTE);
                         try
                         {
-                            string s = (new FileInfo(fiRaw.FullName.ToLower().Replace(".html", ".xml"))).FullName;
+                            string s = (new FileInfo(fiRaw.FullName.Replace(".html", ".xml"))).FullName;
                             _dsControl.WriteXml(s);
                             XslCompiledTransform xslt = new XslCompiledTransform();
                             xslt.Load(Application.StartupPath + @"\IHM\Erreur.xslt");
@@ -276,6 +276,7 @@ namespace Quatevia.ENCC.Aramis
                     ChargerGrilleUMSA();
                     btnEnregistrer.Enabled = true;
                     btnEnregistrer.Visible = true;
+                    btnImprimer.Visible = true;
                     rdbSaisieManuel.Checked = true;
                     rdbFichierParcours.Checked = false;
                     rdbFichierCorresp.Checked = false;
@@ -361,8 +362,8 @@ namespace Quatevia.ENCC.Aramis
                 var _ListeSa = new List<SA>();
                 foreach (var um in listUMSA)
                 {
-                    SA sa = new SA();
-                    sa= ((_srvSa.RecupererSAParUM(Etat.EtabEnCours.FINESS, um.NumUm, true)));
+                    SA saUm = _srvSa.RecupererSAParUM(Etat.EtabEnCours.FINESS, um.NumUm, true);
+                    SA sa = saUm == null ? null : new SA(saUm.Numero, saUm.Type, saUm.Nom, um.NumUm, saUm.SuiviSejourHad);
 
                     if (sa != null)
                     {
@@ -403,7 +404,7 @@ namespace Quatevia.ENCC.Aramis
                 _srvCorrespondanceumsac.Nomfichier = ifUmSac.CheminTextBox;
                 
                 ifUmSac.DsControle = _srvCorrespondanceumsac.ControleFichierUMSAC(ifUmSac.CheminTextBox);
-                string nomFichierExportCSV = ifUmSac.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv");
+                string nomFichierExportCSV = ifUmSac.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv");
                 _srvCorrespondanceumsac.GenererCSVStandard(ifUmSac.DsControle, nomFichierExportCSV);
                 ifUmSac.NomFichierExportCSV = new FileInfo(nomFichierExportCSV);
 

@@ -1,0 +1,14 @@
+namespace Quatevia.ENCC.Aramis
+{
+    /// <summary>
+    /// Textes des écrans ARAMIS SSR
+    /// </summary>
+    internal static class Message
+    {
+        public static string TITRE_ERREUR_UMSAC { get { return "Rapport d'erreurs du fichier de correspondance UM-SAC"; } }
+
+        public static string ERREUR_BLOQUANTE { get { return "Erreur Bloquante"; } }
+
+        public static string UM_SAC_OK { get { return "La correspondance UM-SAC a été enregistrée."; } }
+    }
+}
