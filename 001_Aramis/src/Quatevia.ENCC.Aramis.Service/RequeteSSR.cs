@@ -90,7 +90,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public const string TABLE_CONSOSAMTP = "CONSOSAMTP";
         public const string CREATION_TABLE_CONSOSAMTP = "CREATE TABLE IF NOT EXISTS CONSOSAMTP (Id INTEGER PRIMARY KEY AUTOINCREMENT, IdentifiantSejour TEXT, NombreUOConso INTEGER, NumeroSAMT TEXT, IdRHSCorresp INTEGER, CodeActe TEXT);";
         public const string INSERTION_CONSOSAMTP = "INSERT INTO CONSOSAMTP (IdentifiantSejour, NombreUOConso, NumeroSAMT, IdRHSCorresp, CodeActe) VALUES (@IdentifiantSejour, @NombreUO, @NumeroSAMTP, @IdRHS, @CodeActe);";
-        public const string SELECT_CONSOSAMTP = "SELECT Id, IdentifiantSejour, NombreUOConso, NumeroSAMT, IdRHSCorresp FROM CONSOSAMTP ORDER BY Id;";
+        public const string SELECT_CONSOSAMTP = "SELECT Id, IdentifiantSejour, NombreUOConso, NumeroSAMT, IdRHSCorresp, CodeActe FROM CONSOSAMTP ORDER BY Id;";
         #endregion
 
         #region Fichier 11 : minutes des SAMT plateaux et métiers

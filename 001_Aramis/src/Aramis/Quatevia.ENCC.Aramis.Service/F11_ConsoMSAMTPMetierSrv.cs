@@ -722,7 +722,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 Format format = new Format();
                 format.ChampFormat.Add(new ChampFormat("numerosamtp", 0, 0, DbType.String, codeSa, null));
 
-                if (BaseEtab.Selection(RequeteSSR.SELECT_SASPEC_FIC11, format).Count == 0)
+                if (!BaseEtab.VerificationTableExist(RequeteSSR.TABLE_CONSOSAMTPMETIER) || BaseEtab.Selection(RequeteSSR.SELECT_SASPEC_FIC11, format).Count == 0)
                     return false;
 
                 return true;

@@ -338,6 +338,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     consoUOSAMTP.NombreUOConso = Convert.ToInt32(resultSet[2]);
                     consoUOSAMTP.NumeroSAMT = Convert.ToString(resultSet[3]);
                     consoUOSAMTP.IdRHSCorresp = Convert.ToInt32(resultSet[4]);
+                    consoUOSAMTP.CodeActe = Convert.ToString(resultSet[5]);
 
                     lstRecupConsouosamtp.Add(consoUOSAMTP);
                 }
