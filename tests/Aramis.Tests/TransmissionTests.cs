@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Linq;
 using ICSharpCode.SharpZipLib.Zip;
 using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.DOMAINE;
@@ -102,7 +101,7 @@ namespace Aramis.Tests
         }
 
         /// <summary>
-        /// Fichiers de sortie, comme les génère l'écran de transmission
+        /// Fichiers de sortie, comme les génère l'écran de transmission (hors synthèse d'erreur : sa feuille XSLT est lue à côté de l'exécutable)
         /// </summary>
         private ArrayList GenererFichiersSortie()
         {
