@@ -141,6 +141,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 Control controle = (Control)Activator.CreateInstance(typeControle);
                 controle.Dock = DockStyle.Fill;
                 CtrlParent.Controls.Add(controle);
+                controle.Select();
                 _typeControleAffiche = typeControle;
             }
             catch (Exception ex)
