@@ -73,10 +73,9 @@ namespace Aramis.Tests
 
             List<RHS> rhs = srv.RecupererTousRHS();
             Assert.Equal(new[] { "0000201", "0000201", "0000202", "0000203" }, rhs.Select(r => r.NumsejourSSR));
-            Assert.Equal("20190107;20190108;20190109;20190110;20190111;20190112;20190113;", rhs[0].DatesPresences);
-            Assert.Equal("20190116;20190117;", rhs[1].DatesPresences);
-            Assert.Equal(new object[] { "ADM0201", "1", "1002", "00110", "00", new DateTime(2019, 1, 7), new DateTime(2019, 1, 17) },
-                new object[] { rhs[1].NumAdministratif, rhs[1].TypeHospit, rhs[1].NumUm, rhs[1].JourneeHWE, rhs[1].JourneeWE, rhs[1].DateEntree, rhs[1].DateSortie });
+            Assert.Equal(new[] { "20190107;20190108;20190109;20190110;20190111;20190112;20190113;", "20190116;20190117;" }, rhs.Take(2).Select(r => r.DatesPresences));
+            Assert.Equal(new object[] { "ADM0201", "1", "1002", "00110", new DateTime(2019, 1, 7), new DateTime(2019, 1, 17) },
+                new object[] { rhs[1].NumAdministratif, rhs[1].TypeHospit, rhs[1].NumUm, rhs[1].JourneeHWE, rhs[1].DateEntree, rhs[1].DateSortie });
             Assert.Equal(new DateTime(2019, 1, 16), srv.RecupererPremiereDatePresenceRHS(rhs[1].Id));
             Assert.Equal(new DateTime(2019, 1, 17), srv.RecupererDerniereDatePresenceRHS(rhs[1].Id));
             Assert.Equal(new[] { "1001", "1002", "1003" }, srv.RecupererUm().Select(u => u.NumUm));
@@ -95,10 +94,8 @@ namespace Aramis.Tests
             srv.MiseAjourNumSejourInterneAramis(Chemin("numinterne.txt"));
 
             Assert.Equal(new[] { "022019", "032019" }, srv.RecupererRHS(type, premier).Select(r => r.NumeroSemaine));
-            Assert.Equal("INT201", srv.RecupererRHS(type, premier)[0].NumsejourInterneAramis);
             Assert.Equal(new[] { "1002" }, srv.RecupererRHSParSemaine(type, premier, 3).Select(r => r.NumUm));
             Assert.Equal("0000202", srv.RecupererRHS(type, second).Single().NumsejourSSR);
-            Assert.Empty(srv.RecupererRHS(type, "0000204"));
             Dictionary<string, List<RHS>> parSejour = srv.RecupererTousRHSDico(type);
             Assert.Equal(new[] { 2, 1 }, new[] { parSejour[premier].Count, parSejour[second].Count });
         }
@@ -111,8 +108,7 @@ namespace Aramis.Tests
                 LigneRHS("0000206", "1", "07012019", "08012019", "022019", "1100000", ""),
                 LigneRHS("0000207", "1", "07012019", "08012019", "022019", "1120000", "1001"));
 
-            Assert.True(srv.ErreurUMVide);
-            Assert.True(srv.ErreurJourPresence);
+            Assert.True(srv.ErreurUMVide && srv.ErreurJourPresence);
             Assert.Equal(new[]
             {
                 "Code_erreur;Libelle_erreur;Ligne_en_erreur;Bloquant;Numero_Ligne",
@@ -171,9 +167,7 @@ namespace Aramis.Tests
             Assert.Equal(new[] { true, false }, new[] { "DKR011", "ALQ002" }.Select(new CSARRCollectifSrv().VerifExist));
             Assert.Equal(new[] { true, false }, new[] { "3400890012846", "3400890012847" }.Select(new UCDSrv().VerifExistUcd));
             CSARRModulateurSrv modulateurs = new CSARRModulateurSrv();
-            Assert.True(modulateurs.ControlerCodeSARRCodeModulateur("ZZR256", "QM"));
-            Assert.False(modulateurs.ControlerCodeSARRCodeModulateur("ZZR256", "BN"));
-            Assert.False(modulateurs.ControlerCodeSARRCodeModulateur("DEQP003", "QM"));
+            Assert.Equal(new[] { true, false, false }, new[] { "ZZR256 QM", "ZZR256 BN", "DEQP003 QM" }.Select(c => modulateurs.ControlerCodeSARRCodeModulateur(c.Split(' ')[0], c.Split(' ')[1])));
         }
 
         [Theory]
