@@ -445,7 +445,7 @@ namespace Quatevia.ENCC.Aramis
 		{
 			if (File.Exists(_srvSejDoublon.CheminFichierCSV))
 			{
-				Process.Start(_srvSejDoublon.CheminFichierCSV);
+				frmReportView.OuvrirFichier(_srvSejDoublon.CheminFichierCSV);
 			}
 		}
 
@@ -453,7 +453,7 @@ namespace Quatevia.ENCC.Aramis
 		{
 			if (_RHSSrv.FichierRHSAvecErreur.Exists)
 			{
-				Process.Start(_RHSSrv.FichierRHSAvecErreur.FullName);
+				frmReportView.OuvrirFichier(_RHSSrv.FichierRHSAvecErreur.FullName);
 			}
 		}
 

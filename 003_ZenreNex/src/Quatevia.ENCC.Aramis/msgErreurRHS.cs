@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using Quatevia.ENCC.AramisBase.IHM;
 
@@ -39,11 +38,7 @@ namespace Quatevia.ENCC.Aramis
 
         private void lnkFichierErreur_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            try
-            {
-                Process.Start(FichierErreurRHS.FullName);
-            }
-            catch (Exception ex) { AfficherErreur(ex, "Liste des RHS en erreur"); }
+            frmReportView.OuvrirFichier(FichierErreurRHS.FullName);
         }
         #endregion
 

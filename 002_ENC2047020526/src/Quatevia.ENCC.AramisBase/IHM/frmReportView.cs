@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Xsl;
+using Quatevia.ENCC.AramisBase.COMMON;
 
 namespace Quatevia.ENCC.AramisBase.IHM
 {
@@ -60,7 +61,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
 
         private void lnkFichierHtml_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Ouvrir(Nomfichierhtml.FullName);
+            OuvrirFichier(Nomfichierhtml.FullName);
         }
 
         private void btnFermer_Click(object sender, EventArgs e)
@@ -78,9 +79,30 @@ namespace Quatevia.ENCC.AramisBase.IHM
                     fichierCSV = new FileInfo(Path.ChangeExtension(Nomfichierhtml.FullName, ".csv"));
                     EcrireCSV(DataSetXml.Tables[NomDataTable], fichierCSV.FullName);
                 }
-                Ouvrir(fichierCSV.FullName);
+                OuvrirFichier(fichierCSV.FullName);
             }
             catch (Exception ex) { AfficherErreur(ex, TitreFenetre); }
+        }
+        #endregion
+
+        #region Méthodes publiques
+        /// <summary>
+        /// Ouvre le fichier avec l'application associée à son type (xdg-open hors Windows)
+        /// </summary>
+        public static void OuvrirFichier(string fichier)
+        {
+            try
+            {
+                if (Path.DirectorySeparatorChar == '/')
+                {
+                    Process.Start("xdg-open", "\"" + fichier.Replace('\\', '/') + "\"");
+                }
+                else
+                {
+                    Process.Start(fichier);
+                }
+            }
+            catch (Exception ex) { MessageEnc.MessageError("Ouverture du fichier", fichier + "\n\n" + ex.Message); }
         }
         #endregion
 
@@ -134,14 +156,6 @@ namespace Quatevia.ENCC.AramisBase.IHM
             }
         }
 
-        private void Ouvrir(string fichier)
-        {
-            try
-            {
-                Process.Start(fichier);
-            }
-            catch (Exception ex) { AfficherErreur(new Exception(fichier + "\n\n" + ex.Message), TitreFenetre); }
-        }
         #endregion
 
         #region Code généré par le Concepteur Windows Form
