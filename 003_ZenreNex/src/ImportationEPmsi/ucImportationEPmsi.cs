@@ -207,6 +207,8 @@ namespace Quatevia.ENCC.Aramis
 				string nomfichierleg = Etat.EtabEnCours.FINESS + "." + periodeLue.Annee.ToString() + "." + periodeLue.Mois + ".leg";
 
 				string[] FichierImporte = Directory.GetFiles(DossierImport);
+				_nomfichierrhs = null;
+				_nomfichierLEG = null;
 				foreach (string fi in FichierImporte)
 				{
 					System.IO.FileInfo fi2 = new System.IO.FileInfo(fi);
