@@ -1,35 +1,41 @@
 <?xml version="1.0" encoding="utf-8"?>
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-  <xsl:output method="html" encoding="utf-8" />
+  <xsl:output method="html" encoding="utf-8" indent="yes" />
   <xsl:template match="/">
     <html>
-      <head><title>Rapport</title></head>
       <body>
-        <xsl:if test="//ERREUR">
-          <h2>Erreurs</h2>
-          <table border="1">
-            <tr><th>Code erreur</th><th>Libellé erreur</th><th>Enregistrement en erreur</th><th>Bloquant</th><th>Numéro de ligne</th></tr>
-            <xsl:for-each select="//ERREUR">
+        <h2>Rapport des erreurs</h2>
+        <xsl:for-each select="*/FICHIER">
+          <p>Fichier détaillé : <xsl:value-of select="NomFichier" /></p>
+        </xsl:for-each>
+        <xsl:if test="*/ERREUR_SYNTHESE">
+          <h3>Synthèse des erreurs</h3>
+          <table border="1" cellpadding="3">
+            <tr><th>Code erreur</th><th>Libellé erreur</th><th>Nombre</th><th>% ligne</th><th>Bloquant</th></tr>
+            <xsl:for-each select="*/ERREUR_SYNTHESE">
               <tr>
-                <td><xsl:value-of select="CodeControle" /></td>
-                <td><xsl:value-of select="NomControle" /></td>
-                <td><xsl:value-of select="Erreur" /></td>
+                <td><xsl:value-of select="Code" /></td>
+                <td><xsl:value-of select="Libelle" /></td>
+                <td align="right"><xsl:value-of select="NbErreur" /></td>
+                <td align="right"><xsl:value-of select="Taux" /></td>
                 <td><xsl:if test="Bloquant = 'true'">Oui</xsl:if><xsl:if test="Bloquant != 'true'">Non</xsl:if></td>
-                <td><xsl:if test="NumeroLigne &gt;= 0"><xsl:value-of select="NumeroLigne" /></xsl:if></td>
               </tr>
             </xsl:for-each>
           </table>
         </xsl:if>
-        <xsl:for-each select="//RAPPORTS">
-          <xsl:variable name="num" select="NumRapport" />
-          <h2><xsl:value-of select="NumRapport" /> - <xsl:value-of select="Description" /></h2>
-          <table border="1">
-            <tr><th><xsl:value-of select="Col1Nom" /></th><th><xsl:value-of select="Col2Nom" /></th></tr>
-            <xsl:for-each select="//DATA_RAPPORT[CodeRapport = $num]">
-              <tr><td><xsl:value-of select="Col1Valeur" /></td><td><xsl:value-of select="Col2Valeur" /></td></tr>
-            </xsl:for-each>
-          </table>
-        </xsl:for-each>
+        <h3>Détail des erreurs</h3>
+        <table border="1" cellpadding="3">
+          <tr><th>Code erreur</th><th>Libellé erreur</th><th>Enregistrement en erreur</th><th>Bloquant</th><th>Numéro de ligne</th></tr>
+          <xsl:for-each select="*/ERREUR">
+            <tr>
+              <td><xsl:value-of select="CodeControle" /></td>
+              <td><xsl:value-of select="NomControle" /></td>
+              <td><xsl:value-of select="Erreur" /></td>
+              <td><xsl:if test="Bloquant = 'true'">Oui</xsl:if><xsl:if test="Bloquant != 'true'">Non</xsl:if></td>
+              <td align="right"><xsl:value-of select="NumeroLigne" /></td>
+            </tr>
+          </xsl:for-each>
+        </table>
       </body>
     </html>
   </xsl:template>

@@ -207,6 +207,8 @@ namespace Quatevia.ENCC.Aramis
 				string nomfichierleg = Etat.EtabEnCours.FINESS + "." + periodeLue.Annee.ToString() + "." + periodeLue.Mois + ".leg";
 
 				string[] FichierImporte = Directory.GetFiles(DossierImport);
+				_nomfichierrhs = null;
+				_nomfichierLEG = null;
 				foreach (string fi in FichierImporte)
 				{
 					System.IO.FileInfo fi2 = new System.IO.FileInfo(fi);
@@ -445,7 +447,7 @@ namespace Quatevia.ENCC.Aramis
 		{
 			if (File.Exists(_srvSejDoublon.CheminFichierCSV))
 			{
-				Process.Start(_srvSejDoublon.CheminFichierCSV);
+				frmReportView.OuvrirFichier(_srvSejDoublon.CheminFichierCSV);
 			}
 		}
 
@@ -453,7 +455,7 @@ namespace Quatevia.ENCC.Aramis
 		{
 			if (_RHSSrv.FichierRHSAvecErreur.Exists)
 			{
-				Process.Start(_RHSSrv.FichierRHSAvecErreur.FullName);
+				frmReportView.OuvrirFichier(_RHSSrv.FichierRHSAvecErreur.FullName);
 			}
 		}
 

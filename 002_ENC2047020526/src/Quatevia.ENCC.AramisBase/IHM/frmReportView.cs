@@ -1,25 +1,29 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Xsl;
+using Quatevia.ENCC.AramisBase.COMMON;
 
 namespace Quatevia.ENCC.AramisBase.IHM
 {
     /// <summary>
-    /// Rapport d'un contrôle : écrit en HTML à partir du DataSet et affiché sous forme de tableau
+    /// Affichage d'un rapport : le HTML produit par la feuille XSLT du module à partir du XML du DataSet, et son export CSV
     /// </summary>
     public class frmReportView : frmBase
     {
-        public enum Module
-        {
-            Controle,
-            ImportationPMSI
-        }
+        public enum Module { Controle, ImportationPMSI }
 
         #region Controles
-        private System.Windows.Forms.DataGridView grdRapport;
-        private System.Windows.Forms.Label lblFichiers;
+        private System.Windows.Forms.TextBox txtRapport;
+        private System.Windows.Forms.LinkLabel lnkFichierHtml;
+        private System.Windows.Forms.Button btnCSV;
         private System.Windows.Forms.Button btnFermer;
         #endregion
 
@@ -29,52 +33,35 @@ namespace Quatevia.ENCC.AramisBase.IHM
         }
 
         #region Accesseurs
-
         public Module ModuleRapport { get; set; }
-
         public DataSet DataSetXml { get; set; }
-
         public string NomDataTable { get; set; }
-
         public FileInfo Nomfichierhtml { get; set; }
-
         public FileInfo NomfichierCSVPerso { get; set; }
-
         public string TitreFenetre { get; set; }
-
         #endregion
 
-        #region Evenements
-
+        #region Gestion des évènements
         private void frmReportView_Load(object sender, EventArgs e)
         {
             try
             {
                 Text = TitreFenetre;
-                if (Nomfichierhtml != null)
+                if (DataSetXml != null)
                 {
-                    string fichierXml = Path.ChangeExtension(Nomfichierhtml.FullName, ".xml");
-                    DataSetXml.WriteXml(fichierXml);
-                    if (ModuleRapport == Module.Controle)
-                    {
-                        XslCompiledTransform xslt = new XslCompiledTransform();
-                        xslt.Load(Application.StartupPath + @"\IHM\Erreur.xslt");
-                        xslt.Transform(fichierXml, Nomfichierhtml.FullName);
-                    }
+                    GenererHtml();
                 }
-                lblFichiers.Text = "Rapport : " + (Nomfichierhtml != null ? Nomfichierhtml.FullName : "")
-                    + (NomfichierCSVPerso != null ? "\nExport CSV : " + NomfichierCSVPerso.FullName : "");
-                grdRapport.DataSource = DataSetXml.Tables[NomDataTable];
-                foreach (DataGridViewColumn colonne in grdRapport.Columns)
-                {
-                    colonne.HeaderText = DataSetXml.Tables[NomDataTable].Columns[colonne.DataPropertyName].Caption;
-                }
-                grdRapport.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+                lnkFichierHtml.Text = Nomfichierhtml.FullName;
+                txtRapport.Text = TexteHtml(File.ReadAllText(Nomfichierhtml.FullName, Encoding.UTF8));
+                txtRapport.Select(0, 0);
+                btnCSV.Enabled = NomfichierCSVPerso != null || DataSetXml != null;
             }
-            catch (Exception ex)
-            {
-                AfficherErreur(ex);
-            }
+            catch (Exception ex) { AfficherErreur(ex, TitreFenetre); }
+        }
+
+        private void lnkFichierHtml_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            OuvrirFichier(Nomfichierhtml.FullName);
         }
 
         private void btnFermer_Click(object sender, EventArgs e)
@@ -82,49 +69,148 @@ namespace Quatevia.ENCC.AramisBase.IHM
             Close();
         }
 
+        private void btnCSV_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                FileInfo fichierCSV = NomfichierCSVPerso;
+                if (fichierCSV == null)
+                {
+                    fichierCSV = new FileInfo(Path.ChangeExtension(Nomfichierhtml.FullName, ".csv"));
+                    EcrireCSV(DataSetXml.Tables[NomDataTable], fichierCSV.FullName);
+                }
+                OuvrirFichier(fichierCSV.FullName);
+            }
+            catch (Exception ex) { AfficherErreur(ex, TitreFenetre); }
+        }
+        #endregion
+
+        #region Méthodes publiques
+        /// <summary>
+        /// Ouvre le fichier avec l'application associée à son type (xdg-open hors Windows)
+        /// </summary>
+        public static void OuvrirFichier(string fichier)
+        {
+            try
+            {
+                if (Path.DirectorySeparatorChar == '/')
+                {
+                    Process.Start("xdg-open", "\"" + fichier.Replace('\\', '/') + "\"");
+                }
+                else
+                {
+                    Process.Start(fichier);
+                }
+            }
+            catch (Exception ex) { MessageEnc.MessageError("Ouverture du fichier", fichier + "\n\n" + ex.Message); }
+        }
+        #endregion
+
+        #region Méthodes privées
+        /// <summary>
+        /// Transforme le XML du DataSet en HTML avec la feuille IHM\*.xslt du module
+        /// </summary>
+        private void GenererHtml()
+        {
+            string feuille = ModuleRapport == Module.ImportationPMSI ? "SyntheseLEG.xslt" : (NomDataTable == "ERREUR" ? "Erreur.xslt" : "SyntheseErreur.xslt");
+            string fichierXml = Path.ChangeExtension(Nomfichierhtml.FullName, ".xml");
+            DataSetXml.WriteXml(fichierXml);
+            XslCompiledTransform xslt = new XslCompiledTransform();
+            xslt.Load(Application.StartupPath + @"\IHM\" + feuille);
+            xslt.Transform(fichierXml, Nomfichierhtml.FullName);
+            File.Delete(fichierXml);
+            Nomfichierhtml.Refresh();
+        }
+
+        /// <summary>
+        /// Texte du HTML : un paragraphe par ligne, les cellules des tableaux alignées en colonnes
+        /// </summary>
+        private static string TexteHtml(string html)
+        {
+            html = Regex.Replace(html, @"<(head|style|script)\b.*?</\1>|\s+", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"</t[dh]>", "\t", RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"</(tr|h\d|p|div|table|caption)>|<br\s*/?>", "\n", RegexOptions.IgnoreCase);
+            List<string[]> lignes = WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", "")).Split('\n')
+                .Select(l => l.Trim(' ', '\t').Split('\t').Select(c => c.Trim()).ToArray()).ToList();
+            int[] largeurs = new int[lignes.Max(l => l.Length)];
+            foreach (string[] cellules in lignes.Where(l => l.Length > 1))
+            {
+                for (int i = 0; i < cellules.Length; i++)
+                {
+                    largeurs[i] = Math.Max(largeurs[i], cellules[i].Length);
+                }
+            }
+            string texte = string.Join(Environment.NewLine, lignes.Select(l => l.Length > 1 ? string.Join(" | ", l.Select((c, i) => c.PadRight(largeurs[i]))) : l[0]));
+            return Regex.Replace(texte.Trim(), @"(\r?\n){3,}", Environment.NewLine + Environment.NewLine);
+        }
+
+        private static void EcrireCSV(DataTable table, string fichier)
+        {
+            using (StreamWriter writer = new StreamWriter(fichier, false, Encoding.Default))
+            {
+                writer.WriteLine(string.Join(";", table.Columns.Cast<DataColumn>().Select(c => c.Caption)));
+                foreach (DataRow ligne in table.Rows)
+                {
+                    writer.WriteLine(string.Join(";", ligne.ItemArray));
+                }
+            }
+        }
+
         #endregion
 
         #region Code généré par le Concepteur Windows Form
-
         private void InitializeComponent()
         {
-            this.grdRapport = new System.Windows.Forms.DataGridView();
-            this.lblFichiers = new System.Windows.Forms.Label();
+            this.txtRapport = new System.Windows.Forms.TextBox();
+            this.lnkFichierHtml = new System.Windows.Forms.LinkLabel();
+            this.btnCSV = new System.Windows.Forms.Button();
             this.btnFermer = new System.Windows.Forms.Button();
-            ((System.ComponentModel.ISupportInitialize)(this.grdRapport)).BeginInit();
             this.SuspendLayout();
             // 
-            // grdRapport
+            // txtRapport
             // 
-            this.grdRapport.AllowUserToAddRows = false;
-            this.grdRapport.AllowUserToDeleteRows = false;
-            this.grdRapport.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-            | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
-            this.grdRapport.Location = new System.Drawing.Point(12, 12);
-            this.grdRapport.Name = "grdRapport";
-            this.grdRapport.ReadOnly = true;
-            this.grdRapport.Size = new System.Drawing.Size(760, 380);
-            this.grdRapport.TabIndex = 0;
+            this.txtRapport.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.txtRapport.BackColor = System.Drawing.Color.White;
+            this.txtRapport.Font = new System.Drawing.Font("Courier New", 9F);
+            this.txtRapport.Location = new System.Drawing.Point(12, 12);
+            this.txtRapport.Multiline = true;
+            this.txtRapport.Name = "txtRapport";
+            this.txtRapport.ReadOnly = true;
+            this.txtRapport.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.txtRapport.Size = new System.Drawing.Size(760, 400);
+            this.txtRapport.TabIndex = 0;
+            this.txtRapport.WordWrap = false;
             // 
-            // lblFichiers
+            // lnkFichierHtml
             // 
-            this.lblFichiers.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
-            this.lblFichiers.Location = new System.Drawing.Point(12, 400);
-            this.lblFichiers.Name = "lblFichiers";
-            this.lblFichiers.Size = new System.Drawing.Size(670, 40);
-            this.lblFichiers.TabIndex = 1;
+            this.lnkFichierHtml.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.lnkFichierHtml.AutoEllipsis = true;
+            this.lnkFichierHtml.Location = new System.Drawing.Point(12, 423);
+            this.lnkFichierHtml.Name = "lnkFichierHtml";
+            this.lnkFichierHtml.Size = new System.Drawing.Size(520, 15);
+            this.lnkFichierHtml.TabIndex = 1;
+            this.lnkFichierHtml.TabStop = true;
+            this.lnkFichierHtml.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkFichierHtml_LinkClicked);
+            // 
+            // btnCSV
+            // 
+            this.btnCSV.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCSV.Location = new System.Drawing.Point(546, 418);
+            this.btnCSV.Name = "btnCSV";
+            this.btnCSV.Size = new System.Drawing.Size(130, 23);
+            this.btnCSV.TabIndex = 2;
+            this.btnCSV.Text = "Fichier CSV";
+            this.btnCSV.UseVisualStyleBackColor = true;
+            this.btnCSV.Click += new System.EventHandler(this.btnCSV_Click);
             // 
             // btnFermer
             // 
             this.btnFermer.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnFermer.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btnFermer.Location = new System.Drawing.Point(692, 405);
+            this.btnFermer.Location = new System.Drawing.Point(682, 418);
             this.btnFermer.Name = "btnFermer";
-            this.btnFermer.Size = new System.Drawing.Size(80, 23);
-            this.btnFermer.TabIndex = 2;
-            this.btnFermer.Text = "&Fermer";
+            this.btnFermer.Size = new System.Drawing.Size(90, 23);
+            this.btnFermer.TabIndex = 3;
+            this.btnFermer.Text = "Fermer";
             this.btnFermer.UseVisualStyleBackColor = true;
             this.btnFermer.Click += new System.EventHandler(this.btnFermer_Click);
             // 
@@ -133,17 +219,20 @@ namespace Quatevia.ENCC.AramisBase.IHM
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnFermer;
-            this.ClientSize = new System.Drawing.Size(784, 441);
-            this.Controls.Add(this.grdRapport);
-            this.Controls.Add(this.lblFichiers);
+            this.ClientSize = new System.Drawing.Size(784, 453);
             this.Controls.Add(this.btnFermer);
+            this.Controls.Add(this.btnCSV);
+            this.Controls.Add(this.lnkFichierHtml);
+            this.Controls.Add(this.txtRapport);
+            this.MinimizeBox = false;
             this.Name = "frmReportView";
+            this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.Text = "Rapport";
             this.Load += new System.EventHandler(this.frmReportView_Load);
-            ((System.ComponentModel.ISupportInitialize)(this.grdRapport)).EndInit();
             this.ResumeLayout(false);
+            this.PerformLayout();
         }
-
         #endregion
     }
 }
