@@ -333,7 +333,7 @@ namespace Quatevia.ENCC.Aramis
 						}
 						if (Directory.Exists(_transSrv.FichierExportZip.DirectoryName))
 						{
-							System.Diagnostics.Process.Start(_transSrv.FichierExportZip.DirectoryName);
+							frmReportView.OuvrirFichier(_transSrv.FichierExportZip.DirectoryName);
 						}
 						EtablissementSrv srvEtablissement = new EtablissementSrv();
 						srvEtablissement.Enregistrer(Etat.EtabEnCours);
