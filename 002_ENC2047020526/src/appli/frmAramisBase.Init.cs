@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.SERVICE;
 
@@ -52,6 +53,24 @@ namespace Quatevia.ENCC.AramisBase.IHM
             catch (Exception ex)
             {
                 throw new AramisException(ex, "CalcCtlVersion");
+            }
+        }
+
+        #endregion
+
+        #region Fermeture
+
+        /// <summary>
+        /// Application.Exit sous Mono : FormClosed n'est pas déclenché (verrou utilisateur, bases)
+        /// et la boucle de message principale ne se termine pas
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (!e.Cancel && e.CloseReason == CloseReason.ApplicationExitCall && Type.GetType("Mono.Runtime") != null)
+            {
+                OnFormClosed(new FormClosedEventArgs(e.CloseReason));
+                Application.Idle += (sender, args) => Environment.Exit(0);
             }
         }
 

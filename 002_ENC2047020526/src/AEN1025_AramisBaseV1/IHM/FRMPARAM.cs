@@ -130,13 +130,13 @@ namespace Quatevia.ENCC.AramisBase.IHM
                         EtablissementSrv _etabsrv = new EtablissementSrv();
                         foreach (var _etab in _etabsrv.RecupererLesEtablissement())
                         {
-                            string fichierpmsi = Etat.CheminTravail + _etab.FINESS + @"\BD"
+                            string fichierpmsi = _etab.CheminEtablissement + @"BD"
                                 + @"\Data_" + _etab.FINESS + ".sq3";
 
                             if (File.Exists(fichierpmsi))
                             {
                                 string _global4;
-                                _global4 = "attach '" + fichierpmsi.Replace("'", "''") + "' as B2; ";
+                                _global4 = "attach '" + fichierpmsi.Replace('\\', Path.DirectorySeparatorChar).Replace("'", "''") + "' as B2; ";
 
                                 Etat.BaseMain.ExecuterRequete(_global4 + _stream + "; detach B2;");
                             }
@@ -328,7 +328,6 @@ namespace Quatevia.ENCC.AramisBase.IHM
             this.btnMaintencanceBDD.TabIndex = 9;
             this.btnMaintencanceBDD.Text = "Import fichier maintencance  TEST";
             this.btnMaintencanceBDD.UseVisualStyleBackColor = true;
-            this.btnMaintencanceBDD.Visible = false;
             this.btnMaintencanceBDD.Click += new System.EventHandler(this.btnMaintencanceBDD_Click);
             // 
             // frmParam
