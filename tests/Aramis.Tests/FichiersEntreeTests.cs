@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Quatevia.ENCC.Aramis;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.DOMAINE;
+using Quatevia.ENCC.AramisBase.IHM;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Xunit;
 
@@ -174,6 +178,28 @@ namespace Aramis.Tests
             Assert.Equal(0, Importer(9, sejour1 + ";U001;04032019;1111111;4;4;4\n" + sejour1 + ";U001;11032019;1111100;1;1;1\n"
                 + sejour2 + ";U002;04032019;1010000;10;10;10").FichierEnControl.NbErreurB);
             Assert.Equal(3, Compter("CONSOSIIPSSAC"));
+        }
+
+        [Theory]
+        [InlineData(Statut.dgf, 8)]
+        [InlineData(Statut.oqn, 7)]
+        public void EcranImporteChaqueFichierDuStatutParSonService(Statut statut, int honoraires)
+        {
+            PreparerEtablissement();
+            Etat.EtabEnCours.Statut = statut;
+            string vide = Ecrire("vide.txt", "");
+
+            ucFichiersEntree ecran = new ucFichiersEntree();
+            Panel panneau = (Panel)typeof(ucFichiersEntree).GetField("pnlFichiers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ecran);
+            List<ucImportFichier> imports = panneau.Controls.Cast<ucImportFichier>().ToList();
+            Assert.Equal(new[] { 0, 2, 3, 4, honoraires, 9, 10, 11, 12, 13 }, imports.Select(i => i.FicImport.Id));
+            foreach (ucImportFichier import in imports)
+            {
+                import.CheminTextBox = vide;
+                import.MethodeImport();
+                Assert.Equal(import.FicImport.Id, import.DsControle.FichierEnControl.Id);
+                Assert.True(import.NomFichierExportCSV.Exists);
+            }
         }
 
         [Fact]
