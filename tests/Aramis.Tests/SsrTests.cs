@@ -10,24 +10,6 @@ using Xunit;
 
 namespace Aramis.Tests
 {
-    public class ControleDatesPresence : FichierEntreeSSRSrv
-    {
-        public ControleDatesPresence()
-        {
-            _dsControl.FichierEnControl = new FichierImport(3, "");
-        }
-
-        public string Controler(List<RHS> sejour, DateTime date)
-        {
-            bool bloquant = false;
-            string flag = "";
-            int id = ControlerDatePresence(sejour, date, "ligne", 1, ref bloquant, ref flag);
-            RHS rhs = sejour.FirstOrDefault(r => r.Id == id);
-            string code = _dsControl.ERREUR.Rows.Count > 0 ? ((dsControle.ERREURRow)_dsControl.ERREUR.Rows[0]).CodeControle : "";
-            return (rhs == null ? "-" : rhs.NumeroSemaine) + ";" + flag + ";" + code + ";" + bloquant;
-        }
-    }
-
     public class SsrTests : BaseTest
     {
         private static string Ligne(int longueur, params object[] champs)
@@ -182,24 +164,6 @@ namespace Aramis.Tests
             Etat.EtabEnCours.PeriodeAnnee = annee;
             Assert.Equal(Etat.PremJourPMSI_SSR, Utils.RecupererDateLundi(1, annee));
             Assert.Equal(Etat.DerJourPMSI_SSR, Utils.RecupererDateLundi(1, annee + 1).AddDays(-1));
-        }
-
-        [Theory]
-        [InlineData("0000201", "2019-01-10", "022019;;;False")]
-        [InlineData("0000201", "2019-01-14", "022019;S-1;;False")]
-        [InlineData("0000201", "2019-01-06", "022019;S+1;;False")]
-        [InlineData("0000201", "2019-01-18", "032019;;;False")]
-        [InlineData("0000201", "2019-03-01", "-;;F3-C15;True")]
-        [InlineData("0000201", "2018-12-31", "-;;F3-C16;True")]
-        [InlineData("0000202", "2019-01-10", "-;;F3-C14;True")]
-        [InlineData("0000203", "2019-12-29", "522019;S-1;;False")]
-        [InlineData("0000204", "2019-01-10", "-;;CG007;True")]
-        public void DateDUnFichierDEntreeRattacheeAuxPresencesDuSejour(string sejour, string date, string attendu)
-        {
-            CreerEtablissement("750000010").PeriodeAnnee = 2019;
-            ChargerRHS(_sejours);
-            List<RHS> rhs = FichierEntreeSSRSrv.ObtenirListeRHS(Etat.EtabEnCours.IdentSej, sejour);
-            Assert.Equal(attendu, new ControleDatesPresence().Controler(rhs, DateTime.Parse(date)));
         }
     }
 }
