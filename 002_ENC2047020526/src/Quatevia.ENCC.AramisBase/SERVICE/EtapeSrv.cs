@@ -248,6 +248,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             {
                 throw new Exception(Message.ERREUR_UPDATE_ETAPE);
             }
+            IHM.TreeViewMenu.GetInstance().GererAffichageMenu();
         }
 
         private void CreationTableEtape()

@@ -442,6 +442,7 @@ namespace Quatevia.ENCC.Aramis
                 //Gérer l'état des sejours
                 if (EtapeValide)
                 {
+                    Etat.EtabEnCours.IdentSej = new EtablissementSrv().RecupererEtabEnCours().IdentSej;
                     _srvEtape.ValiderEtape(_etapeEnCours);
                 }
                 else
