@@ -85,7 +85,6 @@ namespace Aramis.Tests
                 Assert.IsType<EcranDeTest>(droite.Controls.Cast<Control>().Single());
 
                 new EtapeSrv().ValiderEtape(EnumEtape.ImportPmsi);
-                menu.GererAffichageMenu();
                 Assert.Equal(new[] { false, false, true }, noeuds.Select(n => n.ForeColor == Color.Gray));
                 arbre.SelectedNode = noeuds[1];
                 Assert.Same(noeuds[1], arbre.SelectedNode);

@@ -484,6 +484,7 @@ namespace Quatevia.ENCC.Aramis
 				FichierEntreeSSRSrv.ListeTousRHS_Dico = null; //on force le rechargement des RHS
 				if (EtapeValide)
 				{
+					_srvEtape.DevaliderEtapeImportPMSIOUArcanh(EnumEtape.ImportPmsi);
 					_srvEtape.ValiderEtape(EnumEtape.ImportPmsi);
 				}
 				else
