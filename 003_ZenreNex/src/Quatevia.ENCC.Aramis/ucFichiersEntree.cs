@@ -98,7 +98,6 @@ namespace Quatevia.ENCC.Aramis
             {
                 _srvEtape.MAJEtape(new Etape(EnumEtape.ImportEnregFichiersEntreePasOk, false));
             }
-            TreeViewMenu.GetInstance().GererAffichageMenu();
         }
         #endregion
 

@@ -55,7 +55,8 @@ namespace Quatevia.ENCC.AramisBase.DAL
 
         private DbCommand CreerCommande(string requete, IFormat format)
         {
-            CreationBase();
+            if (_connexion.State != ConnectionState.Open)
+                CreationBase();
             DbCommand cmd = _connexion.CreateCommand();
             cmd.CommandText = requete;
             cmd.Transaction = _transaction;
