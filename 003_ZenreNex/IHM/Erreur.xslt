@@ -1,5 +1,6 @@
 <?xml version="1.0" encoding="utf-8"?>
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:import href="SyntheseErreur.xslt" />
   <xsl:output method="html" encoding="utf-8" indent="yes" />
   <xsl:template match="/">
     <html>
@@ -36,6 +37,7 @@
             </tr>
           </xsl:for-each>
         </table>
+        <xsl:apply-templates select="*/RAPPORTS" />
       </body>
     </html>
   </xsl:template>

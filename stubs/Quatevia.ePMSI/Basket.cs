@@ -67,27 +67,7 @@ namespace Quatevia.ePMSI
                 : Path.GetFileNameWithoutExtension(Plateforme.Chemin(_fichiers[0]));
             BasketPath = Path.Combine(dossier, nom);
 
-            List<string> contenu = new List<string>(_fichiers);
-            string commentaires = null;
-            if (!String.IsNullOrEmpty(Comments))
-            {
-                commentaires = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(commentaires);
-                commentaires = Path.Combine(commentaires, "commentaires.txt");
-                File.WriteAllText(commentaires, Comments);
-                contenu.Add(commentaires);
-            }
-            try
-            {
-                new QuateviaZipNetLib { ZipFileName = BasketPath + ".pop.zip" }.Zip(contenu.ToArray());
-            }
-            finally
-            {
-                if (commentaires != null)
-                {
-                    Directory.Delete(Path.GetDirectoryName(commentaires), true);
-                }
-            }
+            new QuateviaZipNetLib { ZipFileName = BasketPath + ".pop.zip" }.Zip(_fichiers.ToArray());
         }
 
         /// <summary>

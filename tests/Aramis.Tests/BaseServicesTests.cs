@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
@@ -161,24 +160,18 @@ namespace Aramis.Tests
             Assert.Null(srv.RecupererSAParUM("750000010", "1002", false));
         }
 
-        private static dsLEG RapportLEG(LEGSrv srv, string fichier)
-        {
-            // Sous dotnet test, IHM\SyntheseLEG.xslt manque à Application.StartupPath (l'hôte de test) : la synthèse est lue dans le service
-            Record.Exception(() => srv.GenererRapportErreurLEG(fichier));
-            return (dsLEG)typeof(LEGSrv).GetField("_ctrlLEG", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(srv);
-        }
-
         [Theory]
         [InlineData("0003;0015;0199|0250;0310;0402;1234|R;A;A", "1:1 2:2 3:1 4:1 5:1 A:2 R:1", true)]
         [InlineData("1003;;X|", "1:0 2:0 3:0 4:0 5:0 A:0 R:0", false)]
         public void RapportLEGCompteLesErreursParFamille(string erreurs, string attendu, bool erreurExiste)
         {
             CreerEtablissement("750000010");
+            InstallerFeuillesXslt();
             string fichier = Chemin("750000010.2019.12.leg");
             File.WriteAllLines(fichier, erreurs.Split('|').Select((e, i) => "750000010;1;000000" + i + ";001;12;2019;" + e));
             LEGSrv srv = new LEGSrv(new Periode("Déc 2019", 12, 2019, false));
 
-            dsLEG ds = RapportLEG(srv, fichier);
+            dsLEG ds = srv.GenererRapportErreurLEG(fichier);
             Assert.Equal(attendu, string.Join(" ", ds.ERREUR_LEG.Rows.Cast<dsLEG.ERREUR_LEGRow>().OrderBy(r => r.TypeErreur).Select(r => r.TypeErreur + ":" + r.NbErreur)));
             Assert.Equal(erreurExiste, srv.ErreurExiste);
             Assert.Equal("Erreurs détectées par les contrôles effectués sur un RHS", ds.ERREUR_LEG.Rows.Cast<dsLEG.ERREUR_LEGRow>().Single(r => r.TypeErreur == "2").LibErreur);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 
@@ -27,6 +28,19 @@ namespace Aramis.Tests
         protected string Chemin(string nom)
         {
             return Path.Combine(RepTravail.TrimEnd('\\'), nom);
+        }
+
+        /// <summary>
+        /// Les feuilles IHM\*.xslt sont livrées à côté de l'exécutable, qui est ici l'hôte des tests
+        /// </summary>
+        protected static void InstallerFeuillesXslt()
+        {
+            string cible = Path.Combine(Application.StartupPath, "IHM");
+            Directory.CreateDirectory(cible);
+            foreach (string feuille in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IHM"), "*.xslt"))
+            {
+                File.Copy(feuille, Path.Combine(cible, Path.GetFileName(feuille)), true);
+            }
         }
 
         protected Etablissement CreerEtablissement(string finess)

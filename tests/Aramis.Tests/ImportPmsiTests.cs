@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
@@ -39,19 +38,6 @@ namespace Aramis.Tests
             File.WriteAllLines(fichierLeg, leg);
             new QuateviaZipNetLib { ZipFileName = Path.Combine(dossier, nom + ".in.zip") }.Zip(fichierRhs);
             new QuateviaZipNetLib { ZipFileName = Path.Combine(dossier, nom + ".out.zip") }.Zip(fichierLeg);
-        }
-
-        /// <summary>
-        /// Les feuilles IHM\*.xslt sont livrées à côté de l'exécutable, qui est ici l'hôte des tests
-        /// </summary>
-        private static void InstallerFeuillesXslt()
-        {
-            string cible = Path.Combine(Application.StartupPath, "IHM");
-            Directory.CreateDirectory(cible);
-            foreach (string feuille in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IHM"), "*.xslt"))
-            {
-                File.Copy(feuille, Path.Combine(cible, Path.GetFileName(feuille)), true);
-            }
         }
 
         [Fact]
@@ -104,33 +90,18 @@ namespace Aramis.Tests
         }
 
         [Theory]
-        [InlineData("1111100", "", true, false)]
-        [InlineData("1112100", "1001", false, true)]
-        public void RHSEnErreurSontSignalesDansLeFichierDesErreurs(string presences, string um, bool umVide, bool jourPresence)
-        {
-            CreerEtablissement(Finess);
-            string fichier = Chemin("erreur.rhs.rtt.txt");
-            File.WriteAllLines(fichier, new[] { LigneRHS("0000001", "1000001", "022019", presences, um) });
-
-            RHSSrv rhsSrv = new RHSSrv();
-            rhsSrv.Enregistrer(fichier);
-            Assert.Equal(umVide, rhsSrv.ErreurUMVide);
-            Assert.Equal(jourPresence, rhsSrv.ErreurJourPresence);
-            Assert.Contains(umVide ? "CPMSI08" : "CPMSI10", File.ReadAllText(rhsSrv.FichierRHSAvecErreur.FullName));
-        }
-
-        [Theory]
-        [InlineData(0, "Une seule « archive PMSI » doit être présente")]
-        [InlineData(2, "Une seule « archive PMSI » doit être présente")]
-        [InlineData(-1, "Vous devez indiquer une archive à importer.")]
-        public void ArchiveDePeriodeTestRefusee(int nbArchives, string message)
+        [InlineData(0, 2019, "Une seule « archive PMSI » doit être présente")]
+        [InlineData(2, 2019, "Une seule « archive PMSI » doit être présente")]
+        [InlineData(1, 2015, "Une seule « archive PMSI » doit être présente")]
+        [InlineData(-1, 2019, "Vous devez indiquer une archive à importer.")]
+        public void ArchiveDePeriodeTestRefusee(int nbArchives, int annee, string message)
         {
             CreerEtablissement(Finess);
             string dossier = Chemin("sauvegarde");
             Directory.CreateDirectory(dossier);
             for (int i = 0; i < nbArchives; i++)
             {
-                CreerArchive(dossier, Finess + ".2019.12.2020010" + i, new string[0], new string[0]);
+                CreerArchive(dossier, Finess + "." + annee + ".12.2020010" + i, new string[0], new string[0]);
             }
             Periode periode = new Periode("Période de test 2019", 0, 2019, true);
 

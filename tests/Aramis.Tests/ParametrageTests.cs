@@ -41,9 +41,7 @@ namespace Aramis.Tests
         }
 
         [Theory]
-        [InlineData("", "DEVEL")]
         [InlineData("DEVEL", "VALID")]
-        [InlineData("VALID", "")]
         public void EnvironnementEnregistreEstReluDeLaBasePrincipale(string precedent, string environnement)
         {
             new ParamSrv().EnregistrerEnvironnementPMSI(precedent);

@@ -153,17 +153,16 @@ namespace Aramis.Tests
         }
 
         [Theory]
-        [InlineData("022019", "11111", "00", "20190107;20190108;20190109;20190110;20190111;")]
-        [InlineData("012020", "10000", "01", "20191230;20200105;")]
-        [InlineData("532020", "00001", "10", "20210101;20210102;")]
-        [InlineData("012019", "00000", "00", "")]
-        public void DatesDePresenceDeLaSemaineDuRHS(string semaine, string joursSemaine, string joursWE, string attendu)
+        [InlineData("022019", "11111", "00", "20190107;20190108;20190109;20190110;20190111;", "20181231", "20191229")]
+        [InlineData("012020", "10000", "01", "20191230;20200105;", "20191230", "20210103")]
+        [InlineData("532020", "00001", "10", "20210101;20210102;", "20191230", "20210103")]
+        [InlineData("012019", "00000", "00", "", "20181231", "20191229")]
+        public void DatesDePresenceDeLaSemaineDuRHS(string semaine, string joursSemaine, string joursWE, string attendu, string premierJour, string dernierJour)
         {
             Assert.Equal(attendu, new RHSSrv().CalculerChampDatesPresences(semaine, joursSemaine, joursWE));
-            int annee = Convert.ToInt32(semaine.Substring(2));
-            Etat.EtabEnCours.PeriodeAnnee = annee;
-            Assert.Equal(Etat.PremJourPMSI_SSR, Utils.RecupererDateLundi(1, annee));
-            Assert.Equal(Etat.DerJourPMSI_SSR, Utils.RecupererDateLundi(1, annee + 1).AddDays(-1));
+            Etat.EtabEnCours.PeriodeAnnee = Convert.ToInt32(semaine.Substring(2));
+            Assert.Equal(premierJour, Etat.PremJourPMSI_SSR.ToString("yyyyMMdd"));
+            Assert.Equal(dernierJour, Etat.DerJourPMSI_SSR.ToString("yyyyMMdd"));
         }
     }
 }

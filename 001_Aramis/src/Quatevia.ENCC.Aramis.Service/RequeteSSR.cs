@@ -4,8 +4,7 @@ namespace Quatevia.ENCC.Aramis.Service
     {
         #region RHS
         public const string TABLE_RHS = "RHS";
-        public const string CREATION_TABLE_RHS = "CREATE TABLE IF NOT EXISTS RHS (Id INTEGER PRIMARY KEY AUTOINCREMENT, NumSejourSSR TEXT, NumSejourInterneAramis TEXT, NumAdministratif TEXT, TypeHospit TEXT, NumeroSemaine TEXT, JourneeHWE TEXT, JourneeWE TEXT, NumUm TEXT, DateEntree DATETIME, DateSortie DATETIME, DatesPresences TEXT, DP TEXT); "
-            + "CREATE INDEX IF NOT EXISTS IX_RHS_NumSejourSSR ON RHS (NumSejourSSR); CREATE INDEX IF NOT EXISTS IX_RHS_NumAdministratif ON RHS (NumAdministratif); CREATE INDEX IF NOT EXISTS IX_RHS_NumSejourInterneAramis ON RHS (NumSejourInterneAramis);";
+        public const string CREATION_TABLE_RHS = "CREATE TABLE IF NOT EXISTS RHS (Id INTEGER PRIMARY KEY AUTOINCREMENT, NumSejourSSR TEXT, NumSejourInterneAramis TEXT, NumAdministratif TEXT, TypeHospit TEXT, NumeroSemaine TEXT, JourneeHWE TEXT, JourneeWE TEXT, NumUm TEXT, DateEntree DATETIME, DateSortie DATETIME, DatesPresences TEXT, DP TEXT);";
         public const string INSERTION_RHS = "INSERT INTO RHS (NumSejourSSR, NumAdministratif, TypeHospit, NumeroSemaine, JourneeHWE, JourneeWE, NumUm, DateEntree, DateSortie, DatesPresences, DP) "
             + "VALUES (TRIM(@NumSejourSSR), TRIM(@NumAdministratif), TRIM(@TypeHospit), TRIM(@NumeroSemaine), @JourneeHWE, @JourneeWE, TRIM(@NumUm), @DateEntree, @DateSortie, @DatesPresences, TRIM(@DP));";
         public const string SELECT_RHS = "SELECT Id, NumSejourSSR, NumSejourInterneAramis, NumAdministratif, TypeHospit, NumeroSemaine, JourneeHWE, JourneeWE, NumUm, DateEntree, DateSortie, DatesPresences FROM RHS";
@@ -43,7 +42,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public const string CREATION_TABLE_PPATIENT = "CREATE TABLE IF NOT EXISTS PPATIENT (Id INTEGER PRIMARY KEY AUTOINCREMENT, IdentifiantSejour TEXT, NumeroSemaine TEXT, NumeroSAC TEXT, Ordre INTEGER);";
         public const string INSERTION_PPATIENT = "INSERT INTO PPATIENT (IdentifiantSejour, NumeroSemaine, NumeroSAC, Ordre) VALUES (@IdentifiantSejour, @NumeroSemaine, @NumeroSAC, @Ordre);";
         public const string SELECT_PPATIENT = "SELECT Id, IdentifiantSejour, NumeroSemaine, NumeroSAC, Ordre FROM PPATIENT ORDER BY Id;";
-        public const string SELECT_SAC = "SELECT COUNT(*) FROM SA WHERE Numero = TRIM(@Numero) GROUP BY Numero;";
+        public const string SELECT_SAC = "SELECT COUNT(*) FROM SA WHERE Numero = TRIM(@Numero) AND Type = 'SAC_SSR' GROUP BY Numero;";
         #endregion
 
         #region Fichier 2 : charges de matériel

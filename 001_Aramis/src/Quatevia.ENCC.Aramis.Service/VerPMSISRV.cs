@@ -23,7 +23,9 @@ namespace Quatevia.ENCC.Aramis.Service
       FichierCorresp = 2,
       FichierPatient = 3,
       ValeurNull = -1,
-      FichierCorrepondanceUmSac = FichierCorresp, SaisieManuel = Manuel, Aucun = ValeurNull,
+      FichierCorrepondanceUmSac = FichierCorresp,
+      SaisieManuel = Manuel,
+      Aucun = ValeurNull,
     }
 
     #region NbRhsErrFormat

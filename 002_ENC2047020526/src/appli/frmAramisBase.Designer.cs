@@ -41,6 +41,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.messageDAccueilToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.manuelDutilisationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.manuelEnqueteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.aProposToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.spcAramis = new System.Windows.Forms.SplitContainer();
@@ -115,6 +116,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             this.toolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.messageDAccueilToolStripMenuItem,
             this.manuelDutilisationToolStripMenuItem,
+            this.manuelEnqueteToolStripMenuItem,
             this.toolStripSeparator1,
             this.aProposToolStripMenuItem});
             this.toolStripMenuItem1.Name = "toolStripMenuItem1";
@@ -134,6 +136,13 @@ namespace Quatevia.ENCC.AramisBase.IHM
             this.manuelDutilisationToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
             this.manuelDutilisationToolStripMenuItem.Text = "Manuel d\'utilisation";
             this.manuelDutilisationToolStripMenuItem.Click += new System.EventHandler(this.manuelDutilisationToolStripMenuItem_Click);
+            // 
+            // manuelEnqueteToolStripMenuItem
+            // 
+            this.manuelEnqueteToolStripMenuItem.Name = "manuelEnqueteToolStripMenuItem";
+            this.manuelEnqueteToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
+            this.manuelEnqueteToolStripMenuItem.Text = "Manuel des enquêtes CSARR";
+            this.manuelEnqueteToolStripMenuItem.Click += new System.EventHandler(this.manuelEnqueteToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 
@@ -206,6 +215,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
         private System.Windows.Forms.ToolStripMenuItem fermerToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem manuelDutilisationToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem manuelEnqueteToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem aProposToolStripMenuItem;
         private System.Windows.Forms.ImageList imageList1;
         private System.Windows.Forms.SplitContainer spcAramis;

@@ -38,7 +38,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
         /// Signature de l'application pour un environnement PMSI :
         /// empreinte de l'exécutable et des assemblages Quatevia, suivie de l'environnement s'il n'est pas celui de production
         /// </summary>
-        public virtual string CalcCtlVersion(string environnementPMSI)
+        public string CalcCtlVersion(string environnementPMSI)
         {
             try
             {

@@ -15,6 +15,7 @@ using System.Text.RegularExpressions;
 using Quatevia.ePMSI.Tools;
 using Quatevia.ENCC.AramisBase.COMMON;
 using System.Security.Principal;
+using ePmsiInfo = Quatevia.ePMSI.ePmsiInfo;
 
 namespace Quatevia.ENCC.AramisBase.IHM
 {
@@ -152,33 +153,33 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 Version version = Assembly.GetEntryAssembly().GetName().Version;
 
                 string ctlAppli = "aramis";
-                Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.StatutEtab statutEtab = default(Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.StatutEtab);
-                Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.ChampPMSI pmsiChamp = default(Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.ChampPMSI);
+                ePmsiInfo.EnumParamEpmsi.StatutEtab statutEtab = default(ePmsiInfo.EnumParamEpmsi.StatutEtab);
+                ePmsiInfo.EnumParamEpmsi.ChampPMSI pmsiChamp = default(ePmsiInfo.EnumParamEpmsi.ChampPMSI);
 
-                if (Etat.ChampPMSI == DOMAINE.champPMSI.SSR) pmsiChamp = Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.ChampPMSI.SSR;
-                if (Etat.ChampPMSI == DOMAINE.champPMSI.HAD) pmsiChamp = Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.ChampPMSI.HAD;
-                if (Etat.ChampPMSI == DOMAINE.champPMSI.MCO) pmsiChamp= Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi.ChampPMSI.MCO;
+                if (Etat.ChampPMSI == DOMAINE.champPMSI.SSR) pmsiChamp = ePmsiInfo.EnumParamEpmsi.ChampPMSI.SSR;
+                if (Etat.ChampPMSI == DOMAINE.champPMSI.HAD) pmsiChamp = ePmsiInfo.EnumParamEpmsi.ChampPMSI.HAD;
+                if (Etat.ChampPMSI == DOMAINE.champPMSI.MCO) pmsiChamp= ePmsiInfo.EnumParamEpmsi.ChampPMSI.MCO;
 
                 int annee = Etat.ANNEE_EN_COURS;
 
                 //On contrôle la dernière version dispo
-                Quatevia.ePMSI.ePmsiInfo.GetVersions infosVersion = new Quatevia.ePMSI.ePmsiInfo.GetVersions(ctlAppli, statutEtab, pmsiChamp, annee, null);
+                ePmsiInfo.GetVersions infosVersion = new ePmsiInfo.GetVersions(ctlAppli, statutEtab, pmsiChamp, annee, null);
 
                 ImporterSrv srv = new ImporterSrv();
                 EPOPClientConfiguration epopSetting = srv.ConfigParamEpop;
                 if (!srv.TestConnexion()) return;
                 if (epopSetting.UseProxy) infosVersion.Proxy = Library.CreateProxy(epopSetting.UseProxy, epopSetting.ProxyHost, epopSetting.ProxyPort, epopSetting.UseProxyAutentification, epopSetting.ProxyUser, epopSetting.ProxyPassword);
 
-                List<Quatevia.ePMSI.ePmsiInfo.VersionLogiciel> listVersionsAramis = infosVersion.ListeVersionsLogiciel;
+                List<ePmsiInfo.VersionLogiciel> listVersionsAramis = infosVersion.ListeVersionsLogiciel;
 
                 if (listVersionsAramis.Count>0)
                 {
-                    Quatevia.ePMSI.ePmsiInfo.VersionLogiciel laVersionDispo =listVersionsAramis[listVersionsAramis.Count-1];
+                    ePmsiInfo.VersionLogiciel laVersionDispo =listVersionsAramis[listVersionsAramis.Count-1];
                     Version versionDispo = new Version(Regex.Replace(laVersionDispo.Version, "[^0-9.]", ""));
 
                     //Vérifier si la version du logiciel figure dans la liste des versions
                     bool versionConnue = false;
-                    foreach (Quatevia.ePMSI.ePmsiInfo.VersionLogiciel v in listVersionsAramis)
+                    foreach (ePmsiInfo.VersionLogiciel v in listVersionsAramis)
                     {
                         Version versionListe = new Version(Regex.Replace(v.Version, "[^0-9.]", ""));
                         if (version == versionListe) versionConnue = true;
@@ -337,7 +338,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             string CheminManuel = Etat.CheminApplication + "\\manuel.pdf";
             if (File.Exists(CheminManuel))
             {
-                System.Diagnostics.Process.Start(CheminManuel);
+                frmReportView.OuvrirFichier(CheminManuel);
             }
         }
 
@@ -346,7 +347,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             string CheminManuel = Etat.CheminApplication + "\\EnquetesCSARR.pdf";
             if (File.Exists(CheminManuel))
             {
-                System.Diagnostics.Process.Start(CheminManuel);
+                frmReportView.OuvrirFichier(CheminManuel);
             }
         }
 

@@ -58,8 +58,6 @@ namespace Quatevia.ePMSI.ePmsiInfo
                 string nom = archive.Name.EndsWith(".in.zip", StringComparison.OrdinalIgnoreCase) ? archive.Name.Substring(0, archive.Name.Length - 7) : Path.GetFileNameWithoutExtension(archive.Name);
                 _signatureArchive = Plateforme.Signature(archive.FullName);
                 infos[enumValeurCle.archiveName.ToString()] = nom;
-                infos[enumValeurCle.signature.ToString()] = _signatureArchive;
-                infos[enumValeurCle.dateDepot.ToString()] = archive.LastWriteTime;
                 string fichierInfo = Path.Combine(dossier, nom + ".info");
                 if (File.Exists(fichierInfo))
                 {

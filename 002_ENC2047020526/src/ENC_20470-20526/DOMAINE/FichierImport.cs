@@ -156,6 +156,11 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
             _chemin = cheminFichier;
         }
 
+        public FichierImport(int id, string typeInformation, string titreFichier, string chemin)
+            : this(id, typeInformation, titreFichier, chemin, false)
+        {
+        }
+
         /// <summary>
         /// Constructeur surchargé de la classe FichierImport.
         /// </summary>
@@ -164,10 +169,6 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
         /// <param name="titreFichier">Titre du fichier</param>
         /// <param name="chemin">Chemin du fichier</param>
         /// <param name="aImporter">Fichier à importer</param>
-        public FichierImport(int id, string typeInformation, string titreFichier, string chemin)
-            : this(id, typeInformation, titreFichier, chemin, false)
-        {
-        }
         public FichierImport(int id, string typeInformation, string titreFichier, string chemin, bool aImporter)
         {
             _id = id;

@@ -7,28 +7,68 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
     /// </summary>
     public class ChampFormat : IChampFormat
     {
-        public string Nom { get; set; }
-        public int Position { get; set; }
-        public int Longueur { get; set; }
-        public DbType Type { get; set; }
-        public object Valeur { get; set; }
-        public string Controle { get; set; }
+        #region Accesseurs
 
+        /// <summary>
+        /// Nom du champ (paramètre SQL sans le @).
+        /// </summary>
+        public string Nom { get; set; }
+
+        /// <summary>
+        /// Position du champ dans la ligne.
+        /// </summary>
+        public int Position { get; set; }
+
+        /// <summary>
+        /// Longueur du champ dans la ligne.
+        /// </summary>
+        public int Longueur { get; set; }
+
+        /// <summary>
+        /// Type du champ.
+        /// </summary>
+        public DbType Type { get; set; }
+
+        /// <summary>
+        /// Valeur du champ.
+        /// </summary>
+        public object Valeur { get; set; }
+
+        /// <summary>
+        /// Expression régulière de contrôle du champ.
+        /// </summary>
+        public string Controle { get; set; }
+        #endregion
+
+        #region Constructeurs
+
+        /// <summary>
+        /// Constructeur d'un champ texte.
+        /// </summary>
         public ChampFormat(string nom, int position)
             : this(nom, position, 0, DbType.String, null, null)
         {
         }
 
+        /// <summary>
+        /// Constructeur d'un champ sans valeur.
+        /// </summary>
         public ChampFormat(string nom, int position, int longueur, DbType type)
             : this(nom, position, longueur, type, null, null)
         {
         }
 
+        /// <summary>
+        /// Constructeur d'un champ avec sa valeur.
+        /// </summary>
         public ChampFormat(string nom, int position, int longueur, DbType type, object valeur)
             : this(nom, position, longueur, type, valeur, null)
         {
         }
 
+        /// <summary>
+        /// Constructeur d'un champ avec sa valeur et son contrôle.
+        /// </summary>
         public ChampFormat(string nom, int position, int longueur, DbType type, object valeur, string controle)
         {
             Nom = nom;
@@ -38,5 +78,6 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
             Valeur = valeur;
             Controle = controle;
         }
+        #endregion
     }
 }

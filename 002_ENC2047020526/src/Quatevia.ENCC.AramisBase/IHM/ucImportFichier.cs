@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Quatevia.ENCC.AramisBase.COMMON;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 
@@ -114,11 +113,6 @@ namespace Quatevia.ENCC.AramisBase.IHM
         {
             try
             {
-                if (!File.Exists(txtChemin.Text))
-                {
-                    MessageEnc.MessageError("Import", "Fichier introuvable : " + txtChemin.Text);
-                    return;
-                }
                 Cursor = Cursors.WaitCursor;
                 DsControle = null;
                 if (MethodeImport != null)
@@ -198,7 +192,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
         private void MAJAffichage()
         {
             lblTitre.Text = _titreFichier + (_fichierObligatoire ? " (obligatoire)" : "");
-            lkbRapport.Visible = _dsControle != null && _dsControle.ERREUR.Rows.Count > 0;
+            lkbRapport.Visible = _dsControle != null;
             if (_ficImport == null || (string.IsNullOrEmpty(_ficImport.CheminFichier) && !_ficImport.ImportOK))
             {
                 lblEtat.Text = "Non importé";

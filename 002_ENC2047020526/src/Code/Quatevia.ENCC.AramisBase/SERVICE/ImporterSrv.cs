@@ -17,6 +17,7 @@ using System.Configuration;
 using Quatevia.ePMSI.ePmsiInfo;
 using Quatevia.ePMSI.Tools;
 using EnumParamEpmsi = Quatevia.ePMSI.ePmsiInfo.EnumParamEpmsi;
+using ePmsiInfo = Quatevia.ePMSI.ePmsiInfo;
 using Quatevia.Outils.ZipLib;
 
 namespace Quatevia.ENCC.AramisBase.SERVICE
@@ -258,6 +259,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 {
                     GetInfoPMSI infoPMSITmp = ChargerInfoPMSI_Etablissement(Etat.EtabEnCours.FINESS, tmpParam);
                     _signatureArchivePMSI = infoPMSITmp.SignatureArchive;
+                    _infosPmsi = infoPMSITmp.InfosPMSI;
                     if (infoPMSITmp.InfosPMSI != null && infoPMSITmp.InfosPMSI.Contains(GetInfoPMSI.enumValeurCle.archiveName.ToString()))
                     {
                         _nomArchivePMSI = infoPMSITmp.InfosPMSI[GetInfoPMSI.enumValeurCle.archiveName.ToString()].ToString();
@@ -395,7 +397,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         public string RecupereFichierValiderEPmsi(String finess, ref Periode periodeChoisie, String signatureArchiv, String nomArchiv, String dossiersauvegardePMSI, String dossiersauvegardeLAMBDA)
         {
 
-            Quatevia.ePMSI.ePmsiInfo.Archive archivePMSI = null;
+            ePmsiInfo.Archive archivePMSI = null;
             String CheminDataPmsiDecompresse = null;
             try
             {
@@ -525,7 +527,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                         {
                             int.TryParse(tabFileIN[1], out anneeIN);
                             int.TryParse(tabFileOUT[1], out anneeOUT);
-                            if (anneeIN != anneeOUT || (anneeIN < Etat.ANNEE_EN_COURS && anneeIN > Etat.ANNEE_EN_COURS + 1) || (anneeOUT < Etat.ANNEE_EN_COURS && anneeOUT > Etat.ANNEE_EN_COURS + 1))
+                            if (anneeIN != anneeOUT || (anneeIN < Etat.ANNEE_EN_COURS || anneeIN > Etat.ANNEE_EN_COURS + 1) || (anneeOUT < Etat.ANNEE_EN_COURS || anneeOUT > Etat.ANNEE_EN_COURS + 1))
                             {
                                 erreurTest = true;
                             }
