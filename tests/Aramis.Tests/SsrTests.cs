@@ -98,6 +98,7 @@ namespace Aramis.Tests
                 "CPMSI10;Au moins une journée de présence n’est pas à 0 ou 1;Numéro de séjour SSR : 0000207;Oui;3"
             }, File.ReadAllLines(srv.FichierRHSAvecErreur.FullName, System.Text.Encoding.Default));
             Assert.Equal(3, srv.RecupererTousRHS().Count);
+            Assert.Equal("", srv.RecupererTousRHS()[2].DatesPresences);
 
             srv = ChargerRHS(_sejours[0]);
             Assert.False(srv.ErreurUMVide || srv.ErreurJourPresence || srv.FichierRHSAvecErreur.Exists);

@@ -122,11 +122,14 @@ namespace Aramis.Tests
         }
 
         [Theory]
-        [InlineData("0000001;2;9001;1|0000002;2;9002;1|0000003;2;9001;1", null)]
+        [InlineData("0000001;2;9001;1|0000002;2;9002;2|0000003;2;9001;3", null)]
         [InlineData("0000001;2;9001;1|0000009;2;9002;1", "CG007")]
         [InlineData("0000001;2;9001;1|0000002;2;9999;1", "F1b-C04")]
         [InlineData("0000001;2;9001;1|0000002;5;9002;1", "F1b-C03")]
+        [InlineData("0000001;2;9001;1|0000002;;9002;1", "F1b-C01")]
+        [InlineData("0000001;2;9001;1|0000002;X;9002;1", "F1b-C01")]
         [InlineData("0000001;2;9001;1|0000002;2;9002;", "F1b-C06")]
+        [InlineData("0000001;2;9001;1|0000002;2;9002;X", "F1b-C06")]
         [InlineData("0000001;2;9001;1|0000002;2;9002;1;X", "CG002")]
         public void FichierParcoursPatientControleChaqueSemaineDeSejour(string contenu, string code)
         {
@@ -142,11 +145,12 @@ namespace Aramis.Tests
             {
                 Assert.Empty(bloquantes);
                 srv.Enregistrer(srv.ListParcoursPatient);
-                Assert.Equal(new[] { "0000001 9001", "0000002 9002", "0000003 9001" }, srv.RecupererTous().Select(p => p.IdentifiantSejour + " " + p.NumeroSac));
+                Assert.Equal(new[] { "0000001 9001 1", "0000002 9002 2", "0000003 9001 3" }, srv.RecupererTous().Select(p => p.IdentifiantSejour + " " + p.NumeroSac + " " + p.Ordre));
             }
             else
             {
                 Assert.Contains(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>(), e => e.CodeControle == "F1b-C02" && !e.Bloquant);
+                Assert.Equal(new[] { "0000001" }, srv.ListParcoursPatient.Select(p => p.IdentifiantSejour));
             }
         }
     }

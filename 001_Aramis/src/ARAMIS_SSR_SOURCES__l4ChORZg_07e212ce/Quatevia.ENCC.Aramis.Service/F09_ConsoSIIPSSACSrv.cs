@@ -164,7 +164,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             #region Présences
 
-                            if (!System.Text.RegularExpressions.Regex.IsMatch(arrLigne[idchamp_3], @"^([0|1]{7})$"))
+                            if (!System.Text.RegularExpressions.Regex.IsMatch(arrLigne[idchamp_3], @"^([01]{7})$"))
                             {
                                 // Erreur sur le champ Présences, Mauvais format
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C14", Controle.LIB_F9_C14, strLigne, false, numLigne);

@@ -278,7 +278,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                                Controle.LIB_F13_C05,
                                                sa.Numero,
                                                false,
-                                               nbre--);
+                                               nbre);
                     }
                 
                 }

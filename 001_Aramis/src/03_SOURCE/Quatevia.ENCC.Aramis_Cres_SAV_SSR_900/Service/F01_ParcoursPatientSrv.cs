@@ -110,10 +110,11 @@ namespace Quatevia.ENCC.Aramis.Service
                                     blnErreur = true;
                                 }
                             }
-                            if (!controlChampNonNull(champs[1]))
+                            if (!controlChampNonNull(champs[1]) || !controlInteger(champs[1]))
                             {
                                 AjouterErreurDsControl(ref _dsControl, "F1b-C01", Controle.LIB_F1b_C01,
                                     strLigne, true, intNumLigne);
+                                blnErreur = true;
                             }
                             else
                             {
@@ -156,11 +157,15 @@ namespace Quatevia.ENCC.Aramis.Service
                                     lstRum.Add(lRhs[0].NumUm, pp.NumeroSac);
                                 }
                             }
-                            if (!controlChampNonNull(champs[3]))
+                            if (!controlChampNonNull(champs[3]) || !controlInteger(champs[3]))
                             {
                                 AjouterErreurDsControl(ref _dsControl, "F1b-C06", Controle.LIB_F1b_C06,
                                     strLigne, true, intNumLigne);
                                 blnErreur = true;
+                            }
+                            else
+                            {
+                                pp.Ordre = Convert.ToInt32(champs[3]);
                             }
                             if (!blnErreur)
                             {

@@ -71,10 +71,11 @@ namespace Quatevia.ENCC.Aramis.Service
 
             if (_listeCCAM == null)
             {
-                _listeCCAM = new List<string>();
+                List<string> listeCCAM = new List<string>();
                 List<List<object>> listeActeCSARR2 = BaseMain.Selection("select code from CCAM") as List<List<object>>;
                 foreach (List<object> ligne in listeActeCSARR2)
-                    _listeCCAM.Add(ligne[0].ToString());
+                    listeCCAM.Add(ligne[0].ToString());
+                _listeCCAM = listeCCAM;
             }
             return _listeCCAM;
         }

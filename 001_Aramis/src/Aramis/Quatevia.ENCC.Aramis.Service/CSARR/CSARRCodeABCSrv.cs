@@ -71,10 +71,11 @@ namespace Quatevia.ENCC.Aramis.Service
 
             if (_listeCSARR_abc == null)
             {
-                _listeCSARR_abc = new List<string>();
+                List<string> listeCSARR_abc = new List<string>();
                 List<List<object>> listeCSARRAbc = BaseMain.Selection("select code from CSARR_abc") as List<List<object>>;
                 foreach (List<object> ligne in listeCSARRAbc)
-                    _listeCSARR_abc.Add(ligne[0].ToString());
+                    listeCSARR_abc.Add(ligne[0].ToString());
+                _listeCSARR_abc = listeCSARR_abc;
             }
             return _listeCSARR_abc;
         }

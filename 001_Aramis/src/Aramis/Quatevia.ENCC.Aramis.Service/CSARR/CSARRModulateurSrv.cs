@@ -100,7 +100,7 @@ namespace Quatevia.ENCC.Aramis.Service
 					ListeCodeCSARRModulateur();
 				}
 				bool ret = false;
-				if(_dicoCsarrModulateur.ContainsKey(codCSAR) && _dicoCsarrModulateur[codCSAR].Contains(codModul))
+				if(_dicoCsarrModulateur.ContainsKey(codCSAR) && (";" + _dicoCsarrModulateur[codCSAR]).Contains(";" + codModul + ";"))
 				{
 					ret = true;
 				}

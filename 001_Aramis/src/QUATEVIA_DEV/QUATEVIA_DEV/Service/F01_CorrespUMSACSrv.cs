@@ -149,7 +149,8 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
 
                             //Ajout du champ à la liste des champs possibles
-                            lstum.Add(tabligne[0]);
+                            if (!lstum.Contains(tabligne[0]))
+                                lstum.Add(tabligne[0]);
 
                             //Vérification 5 : appartenance du champ SAC à la table SA (F1-C04)
                             Quatevia.ENCC.AramisBase.DOMAINE.Format formatSA = new Format();
@@ -222,12 +223,12 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             finally
             {
-                base.EnregistrerDsControl(_dsControl, bAvecErreur, Nbligne, (ConfigurationManager.AppSettings["RAPPORT_ERREUR_UMSAC"]) + ".csv");
                 //On ferme le fichier
                 if (lectureFichier != null)
                 {
                     lectureFichier.Close();
                 }
+                base.EnregistrerDsControl(_dsControl, bAvecErreur, Nbligne, (ConfigurationManager.AppSettings["RAPPORT_ERREUR_UMSAC"]) + ".csv");
             }
             return _dsControl;
         }
@@ -259,6 +260,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 List<SA> tousSA = sSrv.RecupererSAParType(TypeSA.Activite);
 
                 List<string> SAenCours = new List<string>();
+                Nbligne = 0;
                 foreach (SA s in lstSACControle)
                 {
                     base.Nbligne++;

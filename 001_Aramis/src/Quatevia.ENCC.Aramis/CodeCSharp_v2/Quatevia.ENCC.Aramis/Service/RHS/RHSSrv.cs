@@ -168,10 +168,11 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                             }
                             //contrôle journee presence : chaine de 7 chiffres
-                            else if (!Regex.IsMatch(journeesWE.Trim() + journeesHWE.Trim(), @"^([0|1]{7})$"))
+                            else if (!Regex.IsMatch(journeesWE.Trim() + journeesHWE.Trim(), @"^([01]{7})$"))
                             {
                                 //Au moins une journee de presence n'est pas à 0 ou 1
                                 ErreurJourPresence = true;
+                                Etat.BaseEtab._cmd.Parameters[i].Value = String.Empty;
                                 writerErreur.WriteLine("CPMSI10;Au moins une journée de présence n’est pas à 0 ou 1;Numéro de séjour SSR : " + Etat.BaseEtab._cmd.Parameters["@NumSejourSSR"].Value.ToString() + ";Oui;" + numeroLigneRHS);
                             }
                             else
@@ -216,6 +217,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
 
                 if (reader != null) reader.Close();
+                if (writerErreur != null) writerErreur.Close();
 
             }
         }

@@ -190,6 +190,7 @@ namespace Quatevia.ENCC.Aramis.Service
               if (controlChampNonNull(chargeMatMed.Identifiantsejour))
               {
                 sejourDates = "";
+                dtMax = DateTime.MaxValue; dtMin = DateTime.MinValue;
                 //On récupère les dates des RHS de la liste
                 for (int i = 0; i < lstRHS.Count; i++)
                 {

@@ -66,8 +66,8 @@ namespace Quatevia.ENCC.Aramis.Service
                     bool tmp = true;
                     string type = "";
                     string TyperHs = "";
-                    type = s.Substring(115, 6);
-                    TyperHs = s.Substring(132, 6);
+                    type = s.Length >= 121 ? s.Substring(115, 6) : String.Empty;
+                    TyperHs = s.Length >= 138 ? s.Substring(132, 6) : String.Empty;
                     int annee = 0;
                     if (((type != String.Empty) && !int.TryParse(type.Substring(2, 4), out annee)) || (annee < Etat.ANNEE_EN_COURS))
                         tmp = false;
