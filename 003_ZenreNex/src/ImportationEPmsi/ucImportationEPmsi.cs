@@ -282,7 +282,7 @@ namespace Quatevia.ENCC.Aramis
 						}
 						if (_srvImporter.InfoPMSI.Contains("NB_RHS_HORSPERIODE"))
 						{
-							nbErreurs += Convert.ToInt32(_srvImporter.InfoPMSI["NB_RHS_HORSPERIODE"]);
+							nbErreurs = Convert.ToInt32(_srvImporter.InfoPMSI["NB_RHS_HORSPERIODE"]);
 							_srv.EnregistrerNbRhsHorsPeriode(nbErreurs);
 						}
 					}

@@ -480,7 +480,11 @@ namespace Quatevia.ENCC.Aramis
 
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TraiterErreur(ex);
+                return;
+            }
             finally
             {
                 sw.Flush();
