@@ -23,12 +23,13 @@ namespace Aramis.Tests
         }
 
         [Theory]
-        [InlineData(@"POSTE\autre", "Conflit utilisateur")]
-        [InlineData("", null)]
-        [InlineData(null, null)]
-        public void VerrouDUnAutreUtilisateurSignaleEtLeSienEffaceALaSortie(string verrouEnPlace, string boiteAttendue)
+        [InlineData(@"POSTE\autre", "Conflit utilisateur", @"POSTE\autre")]
+        [InlineData("", null, null)]
+        [InlineData(null, null, null)]
+        public void VerrouDUnAutreUtilisateurSignaleEtLeSienEffaceALaSortie(string verrouEnPlace, string boiteAttendue, string verrouGarde)
         {
             string moi = WindowsIdentity.GetCurrent().Name;
+            Etat.ConflitUtilisateur = false;
             new ParamSrv().EnregistrerUtilEnCours(verrouEnPlace ?? moi);
             frmAramisBase fenetre = new frmAramisBase();
             string boite = null;
@@ -46,10 +47,10 @@ namespace Aramis.Tests
                 Appeler(fenetre, "GererVerrouUtilisateur", true);
             }
             Assert.Equal(boiteAttendue, boite);
-            Assert.Equal(moi, new ParamSrv().ObtenirUtilEnCours());
+            Assert.Equal(verrouGarde ?? moi, new ParamSrv().ObtenirUtilEnCours());
 
             Appeler(fenetre, "Aramis_FormClosed", fenetre, new FormClosedEventArgs(CloseReason.UserClosing));
-            Assert.Equal("", new ParamSrv().ObtenirUtilEnCours());
+            Assert.Equal(verrouGarde ?? "", new ParamSrv().ObtenirUtilEnCours());
         }
 
         [Fact]

@@ -194,7 +194,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
                             "cliquez sur « OK »", titre, MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.OK)
                         {
                             Process.Start("http://www.telechargement.example/plateformes-de-transmission-et-logiciels/logiciels-espace-de-telechargement#A");
-                            this.Close();
+                            this.Invoke(new Action(this.Close));
                         }
                     }
                 }
@@ -253,6 +253,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             {
                 fenetreAccueil.ShowDialog();
             }
+            fenetreAccueil.Dispose();
         }
 
         public void OuvrirParametrage()
@@ -285,6 +286,12 @@ namespace Quatevia.ENCC.AramisBase.IHM
                         this.Close();
                         return;
                     }
+                }
+                else
+                {
+                    Etat.ConflitUtilisateur = true;
+                    this.Close();
+                    return;
                 }
             }
             _srvParam.EnregistrerUtilEnCours(nomUtil);

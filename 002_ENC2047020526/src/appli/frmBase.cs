@@ -19,6 +19,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
 
             string context = this.Name + "." + ex.TargetSite.Name;
             AramisException gEx = new AramisException(ex, context);
+            throw gEx;
         }
 
         public void TraiterErreur(Exception ex, string context)
@@ -29,6 +30,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             }
 
             AramisException gEx = new AramisException(ex, context);
+            throw gEx;
         }
 
         public void TraiterErreur(AramisException ex)

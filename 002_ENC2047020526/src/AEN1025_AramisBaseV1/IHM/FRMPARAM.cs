@@ -53,6 +53,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 else
                     rbEnvirPROD.Checked = true;
             }
+            _monutilisateur.Dispose();
             
         }
         #endregion
@@ -171,6 +172,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 MessageBox.Show("Le fichier de maintenance a été traité. L'application doir se fermer pour finaliser la mise à jour.");
                 Application.Exit();
             }
+            _opffileZipImport.Dispose();
         }
         #endregion
 

@@ -178,7 +178,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
 
         private void OuvrirRapport()
         {
-            new frmReportView
+            using (frmReportView rapport = new frmReportView
             {
                 ModuleRapport = frmReportView.Module.Controle,
                 DataSetXml = _dsControle,
@@ -186,7 +186,10 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 NomfichierCSVPerso = NomFichierExportCSV,
                 NomDataTable = "ERREUR",
                 TitreFenetre = TitreRapport
-            }.ShowDialog();
+            })
+            {
+                rapport.ShowDialog();
+            }
         }
 
         private void MAJAffichage()
