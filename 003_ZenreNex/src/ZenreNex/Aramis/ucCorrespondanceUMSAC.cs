@@ -482,7 +482,7 @@ namespace Quatevia.ENCC.Aramis
             }
             catch (Exception ex)
             {
-                TraiterErreur(ex);
+                AfficherErreur(ex);
                 return;
             }
             finally
