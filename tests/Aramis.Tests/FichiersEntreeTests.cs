@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Quatevia.ENCC.Aramis;
 using Quatevia.ENCC.Aramis.DOMAINE;
@@ -144,6 +146,17 @@ namespace Aramis.Tests
             Assert.False(etat.ImportOK);
             Assert.True(etat.NbErreurB > 0);
             Assert.Equal(lignes, Compter(table));
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                Assert.Equal(0, Importer(numero, bon).FichierEnControl.NbErreurB);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quatevia.ENCC.Aramis.Service;
@@ -139,6 +140,11 @@ namespace Aramis.Tests
 
                 Assert.True(EtablissementSrv.VerifierCodeM0(ImporterSrv.CalculerCodeM0(srv.SignatureArchivePMSI), srv.SignatureArchivePMSI));
                 Assert.False(EtablissementSrv.VerifierCodeM0("0123456789ABCDEF", srv.SignatureArchivePMSI));
+
+                Etat.ChampPMSI = champPMSI.MCO;
+                Etat.EtabEnCours.ListEtabGeoDialyse = new List<EtablissementGeo> { new EtablissementGeo { FinessGeo = "670780162" }, new EtablissementGeo { FinessGeo = Finess } };
+                Assert.True(srv.ChargerInfoPMSI(m12));
+                Assert.Equal(nom, Etat.EtabEnCours.ListEtabGeoDialyse[1].NomArchivePMSI);
             }
             finally
             {

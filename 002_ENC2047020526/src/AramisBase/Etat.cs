@@ -181,7 +181,11 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     }
                 }
                 else
+                {
+                    if (_baseEtab != null)
+                        _baseEtab.FermetureBase();
                     BaseEtab = null;
+                }
             }
         }
 

@@ -370,7 +370,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 {
 
                     // Préparation pour l'appel du XSLT
-                    string NomFichierLEGXml = NomFichierRapport.FullName.Replace("html", "xml");
+                    string NomFichierLEGXml = Path.ChangeExtension(NomFichierRapport.FullName, "xml");
                     _ctrlLEG.WriteXml(NomFichierLEGXml);
 
                     XslCompiledTransform fichierXslt = new XslCompiledTransform();

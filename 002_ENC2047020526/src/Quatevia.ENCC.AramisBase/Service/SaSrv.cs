@@ -141,6 +141,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             }
             catch (Exception ex)
             {
+                _lstToutesSA = null;
                 throw new AramisException(ex, "RecupererTouteSA");
             }
             return _lstToutesSA;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Diagnostics;
+using Quatevia.ENCC.AramisBase.Common;
 
 namespace Quatevia.ENCC.AramisBase.SERVICE
 {
@@ -133,8 +134,9 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 ligne = ligne.Remove(ligne.Length - 1, 1);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new AramisException(ex, "TransformationParametre");
             }
         }
 
@@ -156,6 +158,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             };
             process.Start();
             process.WaitForExit();
+            process.Dispose();
         }
 
         public static void ConcatenerFichiersWriteAllLines(List<string> fichiers, string destFileName)
@@ -167,7 +170,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         public static void ConcatenerFichiersStreamCopyTo(List<string> fichiers, string destFileName)
         {
             string[] fichiersIn = fichiers.ToArray();
-            using (Stream destination = File.OpenWrite(destFileName))
+            using (Stream destination = File.Create(destFileName))
             {
                 foreach (string inputPath in fichiersIn)
                 {

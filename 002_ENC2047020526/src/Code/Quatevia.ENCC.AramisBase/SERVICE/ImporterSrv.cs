@@ -276,9 +276,11 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     {
                         if (etabgeo.FinessGeo == "670780162")
                             tmpParam.Periode = 6;
+                        else
+                            tmpParam.Periode = periodeChoisie.Mois;
                         GetInfoPMSI infoPMSITmp = ChargerInfoPMSI_Etablissement(etabgeo.FinessGeo, tmpParam);
                         etabgeo.InfoPMSI = infoPMSITmp.InfosPMSI;
-                        if (etabgeo.InfoPMSI != null && etabgeo.InfoPMSI.Contains(GetInfoPMSI.enumValeurCle.archiveName.ToString()))
+                        if (_nomArchivePMSI != "KO" && etabgeo.InfoPMSI != null && etabgeo.InfoPMSI.Contains(GetInfoPMSI.enumValeurCle.archiveName.ToString()))
                         {
                             _nomArchivePMSI += etabgeo.NomArchivePMSI + "\n";
                         }

@@ -258,7 +258,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             {
                 champ = champ.Replace(",", ".");
 
-                if (decimal.TryParse(champ, out valeur))
+                if (decimal.TryParse(champ, NumberStyles.Number, CultureInfo.InvariantCulture, out valeur))
                     resultat = true;
             }
             catch (Exception ex)
@@ -279,7 +279,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
 
                 champ = champ.Replace(",", ".");
 
-                if (decimal.TryParse(champ, out valeur))
+                if (decimal.TryParse(champ, NumberStyles.Number, CultureInfo.InvariantCulture, out valeur))
                     resultat = true;
             }
             catch (Exception ex)
@@ -678,6 +678,10 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             {
                 if (!File.Exists(nomFic) && new DirectoryInfo(nomFic).GetFiles().Length == 0)
                     throw new AramisInfoException("Le répertoire choisi est vide, aucun fichier à importer.", "Répertoire vide");
+            }
+            catch (AramisInfoException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
