@@ -269,8 +269,7 @@ namespace Quatevia.ENCC.AramisBase.DAL
 
         public DbParameter CreerParametreSQL(IChampFormat champ)
         {
-            SqliteParameter parametre = new SqliteParameter("@" + champ.Nom, champ.Type);
-            return parametre;
+            return new SqliteParameter("@" + champ.Nom, champ.Type);
         }
 
         /// <summary>

@@ -136,10 +136,10 @@ namespace Quatevia.ENCC.AramisBase.IHM
 
                             if (File.Exists(fichierpmsi))
                             {
-                                string _global4;
-                                _global4 = "attach '" + fichierpmsi.Replace('\\', Path.DirectorySeparatorChar).Replace("'", "''") + "' as B2; ";
+                                string _attachEtab;
+                                _attachEtab = "attach '" + fichierpmsi.Replace('\\', Path.DirectorySeparatorChar).Replace("'", "''") + "' as B2; ";
 
-                                Etat.BaseMain.ExecuterRequete(_global4 + _stream + "; detach B2;");
+                                Etat.BaseMain.ExecuterRequete(_attachEtab + _stream + "; detach B2;");
                             }
                         }
 

@@ -18,8 +18,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             }
 
             string context = this.Name + "." + ex.TargetSite.Name;
-            AramisException gEx = new AramisException(ex, context);
-            throw gEx;
+            throw new AramisException(ex, context);
         }
 
         public void TraiterErreur(Exception ex, string context)
@@ -29,8 +28,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 throw ex;
             }
 
-            AramisException gEx = new AramisException(ex, context);
-            throw gEx;
+            throw new AramisException(ex, context);
         }
 
         public void TraiterErreur(AramisException ex)

@@ -544,7 +544,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     dsCtrlErrSynthRow.Taux = "";
                     if (Convert.ToInt32(dataRow[4]) > 0)
                     {
-                        decimal tauxdec = ((decimal)Convert.ToDecimal(dsCtrlErrSynthRow.NbErreur) / (decimal)nbLigneFichier);
+                        decimal tauxdec = Convert.ToDecimal(dsCtrlErrSynthRow.NbErreur) / nbLigneFichier;
                         dsCtrlErrSynthRow.Taux = (tauxdec * 100).ToString("0.00") + " %";
                     }
                     dsCtrlErrSynthRow.Bloquant = Convert.ToBoolean(dataRow[3]);

@@ -223,13 +223,13 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 }
 
                 etab.EtabCourant = list[4] != Convert.DBNull ? Convert.ToBoolean(list[4]) : false;
-                string xx = list[5] != Convert.DBNull ? Convert.ToString(list[5]) : "";
+                string periode = list[5] != Convert.DBNull ? Convert.ToString(list[5]) : "";
 
-                if (!string.IsNullOrEmpty(xx))
+                if (!string.IsNullOrEmpty(periode))
                 {
                     try{
-                    etab.PeriodeMois = Convert.ToInt32(xx.Substring(0,2));
-                    etab.PeriodeAnnee = Convert.ToInt32(xx.Substring(2,4));
+                    etab.PeriodeMois = Convert.ToInt32(periode.Substring(0,2));
+                    etab.PeriodeAnnee = Convert.ToInt32(periode.Substring(2,4));
                 }catch { }
                 
                 }

@@ -45,9 +45,9 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             DateTime jour4 = new DateTime(annee, 1, 4);
     
             //premier lundi avant le 4 janvier.
-            if ((int)jour4.DayOfWeek != 0)
+            if (jour4.DayOfWeek != DayOfWeek.Sunday)
             {
-                premJour = jour4.AddDays(-(jour4.DayOfWeek.GetHashCode() - 1));
+                premJour = jour4.AddDays(-((int)jour4.DayOfWeek - 1));
             }
             else //dimanche
             {

@@ -310,7 +310,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 if (Etat.BaseEtab.VerificationTableExist(Requete.TABLE_FICHIER))
                 {
                     Format f = new Format();
-                    f.ChampFormat.Add(new ChampFormat("ImportOK", 0, 0, System.Data.DbType.Boolean, (false)));
+                    f.ChampFormat.Add(new ChampFormat("ImportOK", 0, 0, System.Data.DbType.Boolean, false));
                     string condition = string.Empty;
                     string requete = "";
                     if (Etat.ChampPMSI == champPMSI.HAD)
@@ -365,7 +365,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
 
                 if (Etat.BaseEtab.VerificationTableExist(Requete.TABLE_FICHIER))
                 {
-                    f.ChampFormat.Add(new ChampFormat("id", 0, 0, System.Data.DbType.Int32, (idFichier)));
+                    f.ChampFormat.Add(new ChampFormat("id", 0, 0, System.Data.DbType.Int32, idFichier));
                     Etat.BaseEtab.ExecuterRequete(Requete.UPDATE_FICHIER_ANNULER_PARID, f);
                 }
 

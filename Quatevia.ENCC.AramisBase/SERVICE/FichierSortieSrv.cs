@@ -32,9 +32,9 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                         if (item.ImportOK)
                         {
                             // creation du rapport
-                            Rapport raport = new Rapport(); ;
-                            raport.NumRapport = "Fichier " + item.Id.ToString();
-                            raport.Description = item.TitreFichier;
+                            Rapport rapport = new Rapport();
+                            rapport.NumRapport = "Fichier " + item.Id.ToString();
+                            rapport.Description = item.TitreFichier;
                             // construction du datatable
                             System.Data.DataTable dt = new System.Data.DataTable();
                             dt.Columns.Add("Code erreur");
@@ -53,10 +53,10 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                                 row[3] = (nbTx * 100).ToString("0.00") + " %";
                                 dt.Rows.Add(row);
                             }
-                            raport.DonneesRapport = dt;
+                            rapport.DonneesRapport = dt;
 
                             // ajouter les tableaux a dataset
-                            ser.AjouterRapportDsControl(ref ds, raport);
+                            ser.AjouterRapportDsControl(ref ds, rapport);
 
 
                         }

@@ -438,7 +438,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                         throw new AramisInfoException("Il n'y a pas de données transmises sur la plateforme qui correspond à votre paramétrage :\n" + libelleFinessStatut);
                     }
 
-                    archivePMSI = new global::Quatevia.ePMSI.ePmsiInfo.Archive();
+                    archivePMSI = new ePmsiInfo.Archive();
                     archivePMSI.DossierSauvegarde = dossiersauvegardePMSI;
                     archivePMSI.RepertoireTmp = Etat.EtabEnCours.CheminEtablissement + ConfigurationManager.AppSettings["REP_TEMP"];
                     try

@@ -88,7 +88,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             int compteur = 0;
             _erreurExiste = false;
             Dictionary<string, int> oHashTableLEG = new Dictionary<string, int>(); 
-            Dictionary<string, string> oHashTableLoiDEmp = new Dictionary<string, string>();
+            Dictionary<string, string> oHashTableLibelleLEG = new Dictionary<string, string>();
 
             if (Etat.ChampPMSI == champPMSI.HAD) 
             {
@@ -97,10 +97,10 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 oHashTableLEG.Add("E", 0);
                 oHashTableLEG.Add("R", 0);
 
-                oHashTableLoiDEmp.Add("C", "Erreur de contrôles intra-RPSS");
-                oHashTableLoiDEmp.Add("S", "Contrôle de stabilité des informations au sein du même séjour");
-                oHashTableLoiDEmp.Add("E", "Contrôle de cohérence des enchaînements");
-                oHashTableLoiDEmp.Add("R", "Autres contrôles");
+                oHashTableLibelleLEG.Add("C", "Erreur de contrôles intra-RPSS");
+                oHashTableLibelleLEG.Add("S", "Contrôle de stabilité des informations au sein du même séjour");
+                oHashTableLibelleLEG.Add("E", "Contrôle de cohérence des enchaînements");
+                oHashTableLibelleLEG.Add("R", "Autres contrôles");
             }
             else if (Etat.ChampPMSI == champPMSI.SSR)
             {
@@ -120,13 +120,13 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 oHashTableLEG.Add("A", 0);
                 oHashTableLEG.Add("R", 0);
 
-                oHashTableLoiDEmp.Add("1", "Erreurs d'implémentation de la fonction groupage ou erreur d'éxécution d'un programme");
-                oHashTableLoiDEmp.Add("2", "Erreurs détectées par les contrôles effectués sur un RHS");
-                oHashTableLoiDEmp.Add("3", "Erreurs detectées par les contrôles effectués entre les RHS d'une même suite");
-                oHashTableLoiDEmp.Add("4", "Erreurs détectées lors du parcours de l'arbre de décision du GN");
-                oHashTableLoiDEmp.Add("5", "Erreurs détectées lors de la détermination de la racine du GME");
-                oHashTableLoiDEmp.Add("R", "Contrôle de cohérence inter-RHS");
-                oHashTableLoiDEmp.Add("A", "Contrôle de cohérence des données inter-suite");
+                oHashTableLibelleLEG.Add("1", "Erreurs d'implémentation de la fonction groupage ou erreur d'éxécution d'un programme");
+                oHashTableLibelleLEG.Add("2", "Erreurs détectées par les contrôles effectués sur un RHS");
+                oHashTableLibelleLEG.Add("3", "Erreurs detectées par les contrôles effectués entre les RHS d'une même suite");
+                oHashTableLibelleLEG.Add("4", "Erreurs détectées lors du parcours de l'arbre de décision du GN");
+                oHashTableLibelleLEG.Add("5", "Erreurs détectées lors de la détermination de la racine du GME");
+                oHashTableLibelleLEG.Add("R", "Contrôle de cohérence inter-RHS");
+                oHashTableLibelleLEG.Add("A", "Contrôle de cohérence des données inter-suite");
 
             }
     
@@ -229,7 +229,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                         dsLEG.ERREUR_LEGRow oErreurRow = _ctrlLEG.ERREUR_LEG.NewERREUR_LEGRow();
 
                         oErreurRow.TypeErreur = s;
-                        oErreurRow.LibErreur = oHashTableLoiDEmp[s].ToString();
+                        oErreurRow.LibErreur = oHashTableLibelleLEG[s];
                         oErreurRow.NbErreur = oHashTableLEG[s].ToString();
 
                         // Ajout au Dataset
@@ -248,12 +248,12 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 }
                 else
                 {
-                    throw new Quatevia.ENCC.AramisBase.Common.AramisException("Le fichier de controles n'existe pas.", "ImporterLEG");
+                    throw new AramisException("Le fichier de controles n'existe pas.", "ImporterLEG");
                 }
             }
             catch (Exception e)
             {
-                throw new Quatevia.ENCC.AramisBase.Common.AramisException(e, "GenererRapportErreurLEG");
+                throw new AramisException(e, "GenererRapportErreurLEG");
             }
             finally
             {
@@ -277,17 +277,17 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             string ligne = null;
             int compteur = 0;
             Dictionary<string, int> oHashTableLEG = new Dictionary<string, int>(); 
-            Dictionary<string, string> oHashTableLoiDEmp = new Dictionary<string, string>();
+            Dictionary<string, string> oHashTableLibelleLEG = new Dictionary<string, string>();
 
             oHashTableLEG.Add(";C", 0);
             oHashTableLEG.Add(";G", 0);
             oHashTableLEG.Add(";I", 0);
             oHashTableLEG.Add(";P", 0);
 
-            oHashTableLoiDEmp.Add(";C", "Erreur de contrôles");
-            oHashTableLoiDEmp.Add(";G", "Erreur de groupage");
-            oHashTableLoiDEmp.Add(";I", "Erreur d'implémentation (erreur système)");
-            oHashTableLoiDEmp.Add(";P", "Autres erreurs");
+            oHashTableLibelleLEG.Add(";C", "Erreur de contrôles");
+            oHashTableLibelleLEG.Add(";G", "Erreur de groupage");
+            oHashTableLibelleLEG.Add(";I", "Erreur d'implémentation (erreur système)");
+            oHashTableLibelleLEG.Add(";P", "Autres erreurs");
            
             try
             {
@@ -328,7 +328,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
 
                         oErreurRow.Finess = finess;
                         oErreurRow.TypeErreur = s.Replace(";", "");
-                        oErreurRow.LibErreur = oHashTableLoiDEmp[s].ToString();
+                        oErreurRow.LibErreur = oHashTableLibelleLEG[s];
                         oErreurRow.NbErreur = oHashTableLEG[s].ToString();
 
                         // Ajout au Dataset
@@ -347,7 +347,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             }
             catch (Exception e)
             {
-                throw new Quatevia.ENCC.AramisBase.Common.AramisException(e, "GenererRapportErreurLEG_MCO");
+                throw new AramisException(e, "GenererRapportErreurLEG_MCO");
             }
             finally
             {
@@ -389,7 +389,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             }
             catch (Exception e)
             {
-                throw new Quatevia.ENCC.AramisBase.Common.AramisException(e, "GenenerFichierHTMLSyntheseLEG");
+                throw new AramisException(e, "GenenerFichierHTMLSyntheseLEG");
             }
         }
 

@@ -227,7 +227,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     format.ChampFormat.Add(new ChampFormat("FinessUM", 0, 0, DbType.String, sa.Finess_UM, null));
                     format.ChampFormat.Add(new ChampFormat("NumUm", 0, 0, DbType.String, sa.NumUm, null));
                     format.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, sa.Numero, null));
-                    if (!Etat.BaseEtab.Insertion(Requete.INSERTION_UMSA, (IFormat)format))
+                    if (!Etat.BaseEtab.Insertion(Requete.INSERTION_UMSA, format))
                     {
                         throw new Exception(string.Format(Message.ERREUR_INSERTION_UMSA, Requete.INSERTION_UMSA + sa.NumUm + sa.Id.ToString()));
                     }
@@ -347,7 +347,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     format.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, sa.Numero, null));
                     if (tableUmSAExiste)
                     {
-                        List<List<object>> lignesUm = Etat.BaseEtab.Selection(Requete.SELECT_NUMUM_UMSA, (IFormat)format);
+                        List<List<object>> lignesUm = Etat.BaseEtab.Selection(Requete.SELECT_NUMUM_UMSA, format);
                         if (lignesUm != null && lignesUm.Count > 0)
                         {
                             sa.Finess_UM = lignesUm[0][0].ToString();

@@ -22,7 +22,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         public static int NumeroDeLaSemaine(DateTime date)
         {
             bool jeudi = false;
-            int ListeJour = date.DayOfYear;
+            int numJourAnnee = date.DayOfYear;
             int premierJourAnnee = (int)new DateTime(date.Year, 1, 1).DayOfWeek;
             int dernierJourAnnee = (int)new DateTime(date.Year, 12, 31).DayOfWeek;
 
@@ -36,7 +36,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             if ((premierJourAnnee == 4) || (dernierJourAnnee == 4))
                 jeudi = true;
 
-            int NumSemaine = (int)Math.Ceiling((ListeJour - joursPremiereSemaineRestantes) / 7.0);
+            int NumSemaine = (int)Math.Ceiling((numJourAnnee - joursPremiereSemaineRestantes) / 7.0);
 
             if (joursPremiereSemaineRestantes >= 4)
                 NumSemaine++;
