@@ -44,9 +44,9 @@ namespace Quatevia.ENCC.Aramis
 
             _repTrav = Etat.EtabEnCours.CheminFichiers;
             // Initialisation du bouton import fichier
-            var srvFichierIMport = new FichierImportSrv();
+            var srvFichierImport = new FichierImportSrv();
             ifUmSac.TitreFichier = "Fichier 1 : Correspondance UM-SAC";
-            ifUmSac.FicImport = srvFichierIMport.RecupererFichierImportParId(1);
+            ifUmSac.FicImport = srvFichierImport.RecupererFichierImportParId(1);
             ifUmSac.MethodeAnnulerFichier = (() => GererEtapeApresControles(false));
             ifUmSac.MethodeImport = ImporterFichierUMSAC;
             ifUmSac.EtapeEnCours = _etapeEnCours;
@@ -164,7 +164,7 @@ namespace Quatevia.ENCC.Aramis
         {
             try
             {
-                var _ListeSa = new List<SA>();
+                var listeSa = new List<SA>();
                 if (rdbSaisieManuel.Checked)
                 {
                     foreach (DataGridViewRow ligne in dataGridView1.Rows)
@@ -179,7 +179,7 @@ namespace Quatevia.ENCC.Aramis
                         }
 
 
-                        _ListeSa.Add(sa2);
+                        listeSa.Add(sa2);
                         
                     }
 
@@ -187,7 +187,7 @@ namespace Quatevia.ENCC.Aramis
                     umsacsrv.Idfichier = 1;
                     umsacsrv.Nomfichier =  "SAISIE MANUELLE DES UM-SA";
                     _dsControl = new dsControle();
-                    _dsControl = umsacsrv.ControleListSA(_ListeSa);
+                    _dsControl = umsacsrv.ControleListSA(listeSa);
                     FileInfo fiRaw = new FileInfo(_repTrav + ConfigurationManager.AppSettings["RAPPORT_UMSAC"] + ".html");
                     FileInfo fi = new FileInfo(fiRaw.FullName.Replace(".html", "_SYNTH.csv"));
                     umsacsrv.GenererCSVStandard(_dsControl, fi.FullName);
@@ -239,7 +239,7 @@ namespace Quatevia.ENCC.Aramis
                     }
                     else
                     {
-                        _srvSa.MAJUmSAC(_ListeSa);
+                        _srvSa.MAJUmSAC(listeSa);
 
                         //Environ la moitié du fichier fichierImport est aussi utilisé pour la correspondance manuelle
                         //Il faut recalculer l'état des étapes pour ImportUMSAC, ReitSej, ImportRUM Etc
@@ -359,7 +359,7 @@ namespace Quatevia.ENCC.Aramis
 
       
                 List<RHS> listUMSA = _srvRhs.RecupererUm();
-                var _ListeSa = new List<SA>();
+                var listeSa = new List<SA>();
                 foreach (var um in listUMSA)
                 {
                     SA saUm = _srvSa.RecupererSAParUM(Etat.EtabEnCours.FINESS, um.NumUm, true);
@@ -369,19 +369,19 @@ namespace Quatevia.ENCC.Aramis
                     {
                         sa.Finess_UM = Etat.EtabEnCours.FINESS;
                         sa.NumUm = um.NumUm;
-                        _ListeSa.Add(sa);
+                        listeSa.Add(sa);
                     }
                     else
                     {
                         sa = new SA();
                         sa.Finess_UM = Etat.EtabEnCours.FINESS;
                         sa.NumUm = um.NumUm;
-                        _ListeSa.Add(sa);
+                        listeSa.Add(sa);
                     }
                 }
 
                 dataGridView1.AutoGenerateColumns = false;
-                dataGridView1.DataSource = _ListeSa;
+                dataGridView1.DataSource = listeSa;
                 dataGridView1.Visible = true;
                 dataGridView1.Enabled = true;
 

@@ -89,7 +89,7 @@ namespace Quatevia.ENCC.Aramis
 				}
 				else
 				{
-					cbxPeriode.Items.Add(new Periode("Période de test " + Convert.ToInt32(Etat.ANNEE_EN_COURS + 1), 0, Etat.ANNEE_EN_COURS + 1, true));
+					cbxPeriode.Items.Add(new Periode("Période de test " + (Etat.ANNEE_EN_COURS + 1), 0, Etat.ANNEE_EN_COURS + 1, true));
 				}
 
 				for (int f = 0; f < cbxPeriode.Items.Count; f++)
@@ -120,7 +120,7 @@ namespace Quatevia.ENCC.Aramis
 
 				if (_srvEtape.RecupererEtape(EnumEtape.ImportPmsi).Valide)
 				{
-					txtEmplacementSauvegarde.BackColor = System.Drawing.Color.FromArgb(192, 255, 192); ;
+					txtEmplacementSauvegarde.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
 				}
 				else
 				{
@@ -176,8 +176,7 @@ namespace Quatevia.ENCC.Aramis
 					}
 				}
 
-				string fichierImporte = "";
-				fichierImporte = _srvImporter.RecupereFichierValiderEPmsi(Etat.EtabEnCours.FINESS, ref periodeLue, txtEmplacementSauvegarde.Text);
+				string fichierImporte = _srvImporter.RecupereFichierValiderEPmsi(Etat.EtabEnCours.FINESS, ref periodeLue, txtEmplacementSauvegarde.Text);
 				Etat.EtabEnCours.PeriodeMois = periodeLue.Mois;
 				Etat.EtabEnCours.PeriodeAnnee = periodeLue.Annee;
 				Etat.EtabEnCours.PeriodeModeTest = periodeLue.ModeTest;
@@ -206,10 +205,10 @@ namespace Quatevia.ENCC.Aramis
 				string nomfichierattenduparsys = Etat.EtabEnCours.FINESS + "." + periodeLue.Annee.ToString() + "." + periodeLue.Mois + ".rhs.rtt.txt";
 				string nomfichierleg = Etat.EtabEnCours.FINESS + "." + periodeLue.Annee.ToString() + "." + periodeLue.Mois + ".leg";
 
-				string[] FichierImporte = Directory.GetFiles(DossierImport);
+				string[] fichiersExtraits = Directory.GetFiles(DossierImport);
 				_nomfichierrhs = null;
 				_nomfichierLEG = null;
-				foreach (string fi in FichierImporte)
+				foreach (string fi in fichiersExtraits)
 				{
 					System.IO.FileInfo fi2 = new System.IO.FileInfo(fi);
 
@@ -315,7 +314,7 @@ namespace Quatevia.ENCC.Aramis
 					GererEtapeApresControles(true);
 					if (_srvEtape.RecupererEtape(EnumEtape.ImportPmsi).Valide)
 					{
-						txtEmplacementSauvegarde.BackColor = System.Drawing.Color.FromArgb(192, 255, 192); ;
+						txtEmplacementSauvegarde.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
 					}
 					else
 					{

@@ -81,8 +81,8 @@ namespace Quatevia.ENCC.Aramis
             string listeFichiers2 = string.Empty;
 			lvFicTrans.Items.Clear();
 
-            string ePOPMove_Env = new ParamSrv().ObtenirEnvironnementPMSI();
-            lblTitre.Text = ("Transmission vers la plateforme" + (String.IsNullOrEmpty(ePOPMove_Env) ? "" : " - " + ePOPMove_Env));
+            string ePMSI_Env = new ParamSrv().ObtenirEnvironnementPMSI();
+            lblTitre.Text = ("Transmission vers la plateforme" + (String.IsNullOrEmpty(ePMSI_Env) ? "" : " - " + ePMSI_Env));
 
             //On vérifie que l'étape est accessible  
             msgEtape = _srvEtape.GererMessageEtape(EnumEtape.TransmissionEPop);			
@@ -142,18 +142,18 @@ namespace Quatevia.ENCC.Aramis
             try
             {
                 SaSrv SAsrv = new SaSrv();
-                List<SA> listeConsoSAMT = new List<SA>();
-                List<SA> listeConsoSAMTBis = new List<SA>();
-                listeConsoSAMT = SAsrv.RecupererSAParType(TypeSA.SpecifiqueMedicoTechnique);
-                List<SA> listeSpecifique = new List<SA>();
-                listeSpecifique = SAsrv.RecupererSAParType(TypeSA.MedicoTechnique);
-                if (listeConsoSAMT.Count > 0)
+                List<SA> listeSASpe = new List<SA>();
+                List<SA> listeSASpeAppareillage = new List<SA>();
+                listeSASpe = SAsrv.RecupererSAParType(TypeSA.SpecifiqueMedicoTechnique);
+                List<SA> listeSAMT = new List<SA>();
+                listeSAMT = SAsrv.RecupererSAParType(TypeSA.MedicoTechnique);
+                if (listeSASpe.Count > 0)
                 {
-                    foreach (SA itemSA in listeConsoSAMT)
+                    foreach (SA itemSA in listeSASpe)
                     {
                         if (itemSA.Numero.StartsWith("936611"))
                         {
-                            listeConsoSAMTBis.Add(itemSA);
+                            listeSASpeAppareillage.Add(itemSA);
                         }
                     }
                 }
@@ -161,11 +161,11 @@ namespace Quatevia.ENCC.Aramis
                 msgFichierObli = "";
                 listeFiObli = "";                
 
-				if (listeSpecifique.Count > 0 && !new FichierImportSrv().RecupererFichierImportParId(10).ImportOK)
+				if (listeSAMT.Count > 0 && !new FichierImportSrv().RecupererFichierImportParId(10).ImportOK)
                 {
 					listeFiObli += "Fichier 10 : il existe au moins une SAMT dans ARCANH, il est préconisé d'importer le fichier 10 Consommation d'UO des SAMT Plateaux produisant des actes pour les patients SSR";
 				}
-				foreach (SA itemSA in listeConsoSAMT)
+				foreach (SA itemSA in listeSASpe)
 				{
                     if (itemSA.Numero.StartsWith("936612") && !new FichierImportSrv().RecupererFichierImportParId(12).ImportOK)
                     {
@@ -173,7 +173,7 @@ namespace Quatevia.ENCC.Aramis
 						break;
 					}
                 }
-                foreach (SA itemSA in listeConsoSAMTBis)
+                foreach (SA itemSA in listeSASpeAppareillage)
                 {
                     if (!new F11_ConsoMSAMTPMetierSrv().VerifierPresenceSASpecFic11(itemSA.Numero) && !new F13_ConsoProtheseSrv().VerifierPresenceSASpecFic13(itemSA.Numero))
                     {
@@ -229,12 +229,12 @@ namespace Quatevia.ENCC.Aramis
 					}
 					else
 					{
-						string finess = string.Empty;
+						string texte = string.Empty;
 						int periodeMois = Etat.EtabEnCours.PeriodeMois;
 						int periodeAnnee = Etat.EtabEnCours.PeriodeAnnee;
 						bool modeTest = (bool)Etat.EtabEnCours.PeriodeModeTest;
 
-						Periode unePeriode = new Periode(finess, periodeMois, periodeAnnee, modeTest);
+						Periode unePeriode = new Periode(texte, periodeMois, periodeAnnee, modeTest);
 						if(!importerService.ChargerInfoPMSI(unePeriode))
 						{
 							throw new AramisInfoException("Problème de connexion à la plateforme, veuillez réessayer plus tard");
