@@ -11,7 +11,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
         private DateTime _date;
         private int _typehonoraire;
         private decimal _montant;
-        private Quatevia.ENCC.AramisBase.DOMAINE.Statut _statut;
+        private Statut _statut;
         private int _idRHSCorresp = -1;
         private String _flag = String.Empty;
         #endregion
@@ -46,7 +46,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
         }
 
 
-        public Quatevia.ENCC.AramisBase.DOMAINE.Statut StatutFichier
+        public Statut StatutFichier
         {
             get { return _statut; }
             set { _statut = value; }
