@@ -72,8 +72,8 @@ namespace Quatevia.ENCC.Aramis.Service
             if (_listeCCAM == null)
             {
                 List<string> listeCCAM = new List<string>();
-                List<List<object>> listeActeCSARR2 = BaseMain.Selection("select code from CCAM") as List<List<object>>;
-                foreach (List<object> ligne in listeActeCSARR2)
+                List<List<object>> listeActeCCAM = BaseMain.Selection("select code from CCAM");
+                foreach (List<object> ligne in listeActeCCAM)
                     listeCCAM.Add(ligne[0].ToString());
                 _listeCCAM = listeCCAM;
             }

@@ -72,7 +72,7 @@ namespace Quatevia.ENCC.Aramis.Service
             if (_listeCSARR_abc == null)
             {
                 List<string> listeCSARR_abc = new List<string>();
-                List<List<object>> listeCSARRAbc = BaseMain.Selection("select code from CSARR_abc") as List<List<object>>;
+                List<List<object>> listeCSARRAbc = BaseMain.Selection("select code from CSARR_abc");
                 foreach (List<object> ligne in listeCSARRAbc)
                     listeCSARR_abc.Add(ligne[0].ToString());
                 _listeCSARR_abc = listeCSARR_abc;

@@ -71,7 +71,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (_listeCSARRCollectif == null)
                 {
                     _listeCSARRCollectif = new List<string>();
-                    List<List<object>> listeActeCSARR_codeRetour = BaseMain.Selection("select code from CSARRCollectif") as List<List<object>>;
+                    List<List<object>> listeActeCSARR_codeRetour = BaseMain.Selection("select code from CSARRCollectif");
                     foreach (List<object> ligne in listeActeCSARR_codeRetour)
                         _listeCSARRCollectif.Add(ligne[0].ToString());
                 }

@@ -15,7 +15,7 @@ namespace Quatevia.ENCC.Aramis.Service
     {
         Dictionary<string, string> _dicoCsarrModulateur;
 
-        public void CreationTableCsaarMdulateur()
+        public void CreationTableCsarrModulateur()
         {
             try
             {
@@ -37,7 +37,7 @@ namespace Quatevia.ENCC.Aramis.Service
             StreamReader strw = null;
             try
             {
-                CreationTableCsaarMdulateur();
+                CreationTableCsarrModulateur();
 
                 MemoryStream mStream = new MemoryStream(Encoding.Default.GetBytes(Resources.ActesCSARRmodulateurs));
                 strw = new StreamReader(mStream);
@@ -71,16 +71,16 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (_dicoCsarrModulateur == null)
                 {
                     _dicoCsarrModulateur = new Dictionary<string, string>();
-                    string codCoar, code;
-                    List<List<object>> listeInfoCSARR_Modulateur = BaseMain.Selection(RequeteSSR.SELECT_CSARRMODUALTEUR) as List<List<object>>;
+                    string codeCsarr, code;
+                    List<List<object>> listeInfoCSARR_Modulateur = BaseMain.Selection(RequeteSSR.SELECT_CSARRMODULATEUR);
                     foreach (List<object> ligne in listeInfoCSARR_Modulateur)
                     {
-                        codCoar = ligne[0].ToString().Trim();
+                        codeCsarr = ligne[0].ToString().Trim();
                         code = ligne[1].ToString().Trim();
-                        if (_dicoCsarrModulateur.ContainsKey(codCoar))
-                            _dicoCsarrModulateur[codCoar] += code + ";";
+                        if (_dicoCsarrModulateur.ContainsKey(codeCsarr))
+                            _dicoCsarrModulateur[codeCsarr] += code + ";";
                         else
-                            _dicoCsarrModulateur.Add(codCoar, code + ";");
+                            _dicoCsarrModulateur.Add(codeCsarr, code + ";");
                     }
                 }
                 return _dicoCsarrModulateur;

@@ -72,7 +72,7 @@ namespace Quatevia.ENCC.Aramis.Service
             if (_listeCSARR == null)
             {
                 _listeCSARR = new List<string>();
-                List<List<object>> listeActeCSARR = BaseMain.Selection("select code from CSARR") as List<List<object>>;
+                List<List<object>> listeActeCSARR = BaseMain.Selection("select code from CSARR");
                 foreach (List<object> ligne in listeActeCSARR)
                     _listeCSARR.Add(ligne[0].ToString());
             }

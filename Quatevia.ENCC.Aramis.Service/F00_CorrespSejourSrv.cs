@@ -136,9 +136,8 @@ namespace Quatevia.ENCC.Aramis.Service
 
 
                 // Séjour présent dans le RHS mais pas la table temp correspondance
-                string reqSelSejManq = RequeteSSR.SELECT_SEJOUR_MANQUANT_CORRESP_SEJOUR;
                 int fictifId = 0;
-                foreach (List<object> t in Etat.BaseEtab.Selection(reqSelSejManq))
+                foreach (List<object> t in Etat.BaseEtab.Selection(RequeteSSR.SELECT_SEJOUR_MANQUANT_CORRESP_SEJOUR))
                 {
                     fictifId--;
                     erreur = true;

@@ -226,9 +226,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         {
                             //j'ajoute la ligne ŕ la liste des lignes pour enregistrement dans la base
                             _lstChargeSpePharma.Add(LigneChargeSpePharma);
-                            Dictionary<string, Decimal> dic = DicTotalTypeDepense;
-                            int key = LigneChargeSpePharma.TypeDepense;
-                            dic[key.ToString()] = DicTotalTypeDepense[key.ToString()] + LigneChargeSpePharma.Montant;
+                            DicTotalTypeDepense[LigneChargeSpePharma.TypeDepense.ToString()] += LigneChargeSpePharma.Montant;
 
                         }
                         leFichierPossedeUneErreur = leFichierPossedeUneErreur || ligneAvecAnomalie;
@@ -340,7 +338,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist(RequeteSSR.TABLE_CHARGESPEPHARMA))
                 {
-                    return TransformerEnListChargeSpePharma((List<List<object>>)Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGESPEPHARMA));
+                    return TransformerEnListChargeSpePharma(Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGESPEPHARMA));
                 }
                 else
                 {
@@ -364,7 +362,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 foreach (List<object> objInfoSpeCom in list)
                 {
                     var medICom = new ChargeSpePharma();
-                    ((Charge)medICom).Id = Convert.ToInt32(objInfoSpeCom[0]);
+                    medICom.Id = Convert.ToInt32(objInfoSpeCom[0]);
                     medICom.IdentifiantSejour = Convert.ToString(objInfoSpeCom[1]);
                     medICom.TypeDepense = Convert.ToInt32(objInfoSpeCom[2]);
                     medICom.Date = Convert.ToDateTime(objInfoSpeCom[3]);

@@ -94,16 +94,16 @@ namespace Quatevia.ENCC.Aramis.Service
                             {
                                 LigneChargeDispoMed.IdentifiantSejour = ligneDecoupee[0];
 
-                                var listeRHS_ = ObtenirListeRHS(Etat.EtabEnCours.IdentSej, ligneDecoupee[0]);
+                                var listeRHS = ObtenirListeRHS(Etat.EtabEnCours.IdentSej, ligneDecoupee[0]);
 
-                                if (listeRHS_.Count <= 0)
+                                if (listeRHS.Count <= 0)
                                 {
                                     AjouterErreurDsControl(ref _dsControl, "CG007", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG007, strLigne, true, NoLigne);
                                     ligneAvecAnomalie = true;
                                 }
                                 else
                                 {
-                                    LigneChargeDispoMed.IdRHSCorresp = listeRHS_[0].Id;
+                                    LigneChargeDispoMed.IdRHSCorresp = listeRHS[0].Id;
                                 }
 
 
@@ -153,9 +153,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         {
                             //j'ajoute la ligne ŕ la liste des lignes pour enregistrement dans la base
                             _lstChargeDispoMed.Add(LigneChargeDispoMed);
-                            Dictionary<string, Decimal> dic = DicTotalTypeDepense;
-                            int key = LigneChargeDispoMed.TypeDepense;
-                            dic[key.ToString()] = DicTotalTypeDepense[key.ToString()] + LigneChargeDispoMed.Montant;
+                            DicTotalTypeDepense[LigneChargeDispoMed.TypeDepense.ToString()] += LigneChargeDispoMed.Montant;
                         }
                         leFichierPossedeUneErreur = leFichierPossedeUneErreur || ligneAvecAnomalie;
 
@@ -260,7 +258,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist(RequeteSSR.TABLE_CHARGEDISPOMED))
                 {
-                    return TransformeEnListChargeDispoMed((List<List<object>>)Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGEDISPOMED));
+                    return TransformeEnListChargeDispoMed(Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGEDISPOMED));
                 }
                 else
                 {
@@ -280,13 +278,13 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 foreach (List<object> objInfoSpeCom in list)
                 {
-                    var ChargeDispoMed = new ChargeDispoMed();
-                    ((Charge)ChargeDispoMed).Id = Convert.ToInt32(objInfoSpeCom[0]);
-                    ChargeDispoMed.IdentifiantSejour = Convert.ToString(objInfoSpeCom[1]);
-                    ChargeDispoMed.TypeDepense = Convert.ToInt32(objInfoSpeCom[2]);
-                    ChargeDispoMed.Montant = Convert.ToDecimal(objInfoSpeCom[3]);
-                    ChargeDispoMed.IdRHSCorresp = Convert.ToInt32(objInfoSpeCom[4]);
-                    lstChargeDispoMed.Add(ChargeDispoMed);
+                    var chargeDispoMed = new ChargeDispoMed();
+                    chargeDispoMed.Id = Convert.ToInt32(objInfoSpeCom[0]);
+                    chargeDispoMed.IdentifiantSejour = Convert.ToString(objInfoSpeCom[1]);
+                    chargeDispoMed.TypeDepense = Convert.ToInt32(objInfoSpeCom[2]);
+                    chargeDispoMed.Montant = Convert.ToDecimal(objInfoSpeCom[3]);
+                    chargeDispoMed.IdRHSCorresp = Convert.ToInt32(objInfoSpeCom[4]);
+                    lstChargeDispoMed.Add(chargeDispoMed);
                 }
 
                 return lstChargeDispoMed;

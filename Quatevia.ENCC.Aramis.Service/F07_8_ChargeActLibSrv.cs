@@ -65,23 +65,23 @@ namespace Quatevia.ENCC.Aramis.Service
                 ArrayList lstTypeHonoDesc = null;
                 ArrayList lstHonoPourDate = null;
 
-                string num = "";
-                string numDateObl = "";
+                string prefixeCode = "";
+                string formatTypeHono = "";
                 string flag = string.Empty;
                 if (statut == Statut.OQNSSR)
                 {
-                    num = "F7-";
+                    prefixeCode = "F7-";
                     lstTypeHono = new ArrayList(new string[] { "50", "51", "52", "53", "54" });
                     lstTypeHonoDesc = new ArrayList(new string[] { "50 - Honoraires médicaux-médecins intervenant en SSR", "51 - Honoraires non médicaux-autres intervenants RR", "52 - Honoraires médicaux-Imagerie", "53 - Honoraires médicaux-Laboratoires", "54 - Honoraires médicaux–Autres médico-techniques" });
                     lstHonoPourDate = new ArrayList(new string[] { "50", "51", "54" });
-                    numDateObl = "(format = 50 à 54)";
+                    formatTypeHono = "(format = 50 à 54)";
                 }
                 else if (statut == Statut.DGFSSR)
                 {
-                    num = "F8-";
+                    prefixeCode = "F8-";
                     lstTypeHono = new ArrayList(new string[] { "60", "61" });
                     lstTypeHonoDesc = new ArrayList(new string[] { "60 - Honoraires des PH ", "61 - Honoraires des personnels de rééducation-réadaptation" });
-                    numDateObl = "(format = 60 à 61)";
+                    formatTypeHono = "(format = 60 à 61)";
                 }
 
                 Dictionary<string, decimal> dicHono = new Dictionary<string, decimal>();
@@ -141,13 +141,13 @@ namespace Quatevia.ENCC.Aramis.Service
                             //F07-Type d'honoraire obligatoire
                             if (!base.controlChampNonNull(tabChamp[champTypeHono]))
                             {
-                                base.AjouterErreurDsControl(ref _dsControl, num + "C02", string.Format(Controle.LIB_F7_C02, numDateObl), ligneCourante, true, numligne);
+                                base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C02", string.Format(Controle.LIB_F7_C02, formatTypeHono), ligneCourante, true, numligne);
                                 flagRejet = true;
                             }
                             else if (!lstTypeHono.Contains(tabChamp[champTypeHono]))
                             {
                                 //F07-Type d'honoraire  doit avoir le format spécifié(50 à 54)
-                                base.AjouterErreurDsControl(ref _dsControl, num + "C03", string.Format(Controle.LIB_F7_C03, numDateObl), ligneCourante, true, numligne);
+                                base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C03", string.Format(Controle.LIB_F7_C03, formatTypeHono), ligneCourante, true, numligne);
                                 flagRejet = true;
                             }
                             else
@@ -162,13 +162,13 @@ namespace Quatevia.ENCC.Aramis.Service
                                 {
                                     if (lstHonoPourDate.Contains(tabChamp[champTypeHono]))
                                     {
-                                        base.AjouterErreurDsControl(ref _dsControl, num + "C01", Controle.LIB_F7_C01, ligneCourante, true, numligne);
+                                        base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C01", Controle.LIB_F7_C01, ligneCourante, true, numligne);
                                         flagRejet = true;
                                     }
                                 }
                                 else
                                 {
-                                    base.AjouterErreurDsControl(ref _dsControl, num + "C01", Controle.LIB_F8_C01, ligneCourante, true, numligne);
+                                    base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C01", Controle.LIB_F8_C01, ligneCourante, true, numligne);
                                     flagRejet = true;
                                 }
                             }
@@ -207,7 +207,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             //F07-Montant obligatoire
                             if (!base.controlChampNonNull(tabChamp[champMontant]))
                             {
-                                base.AjouterErreurDsControl(ref _dsControl, num + "C10", Controle.LIB_F7_C10, ligneCourante, true, numligne);
+                                base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C10", Controle.LIB_F7_C10, ligneCourante, true, numligne);
                                 flagRejet = true;
                             }
                             else
@@ -221,7 +221,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                                 else if (montant <= decimal.Zero)
                                 {
-                                    base.AjouterErreurDsControl(ref _dsControl, num + "C10", Controle.LIB_F7_C10, ligneCourante, true, numligne);
+                                    base.AjouterErreurDsControl(ref _dsControl, prefixeCode + "C10", Controle.LIB_F7_C10, ligneCourante, true, numligne);
                                     flagRejet = true;
                                 }
                                 else
@@ -365,7 +365,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 {
                     Format f = new Format();
                     f.ChampFormat.Add(new ChampFormat("Statut", 0, 0, DbType.String, statut, null));
-                    return TransformeEnListChargeActLib((List<List<object>>)Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGEACTLIB_STATUT, f));
+                    return TransformeEnListChargeActLib(Etat.BaseEtab.Selection(RequeteSSR.SELECT_CHARGEACTLIB_STATUT, f));
                 }
                 else
                 {

@@ -59,13 +59,13 @@ namespace Quatevia.ENCC.Aramis.Service
 
                 List<RHS> lstRHSPatient = new List<RHS>();
 
-                int idchamp_0 = 0;
-                int idchamp_1 = 1;
-                int idchamp_2 = 2;
-                int idchamp_3 = 3;
-                int idchamp_4 = 4;
-                int idchamp_5 = 5;
-                int idchamp_6 = 6;
+                int champIdSej = 0;
+                int champNumUM = 1;
+                int champDate = 2;
+                int champPresences = 3;
+                int champPointsBase = 4;
+                int champPointsTech = 5;
+                int champPointsRel = 6;
 
                 this.Nbligne = 0;
 
@@ -106,17 +106,17 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             #region Controler Num Administratif
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_0]))
+                            if (!this.controlChampNonNull(arrLigne[champIdSej]))
                             {
                                 this.AjouterErreurDsControl(ref this._dsControl, "CG006", Controle.LIB_CG006, strLigne, true, numLigne);
                                 erreurligne = true;
                             }
                             else
                             {
-                                if (identSejourTemp != arrLigne[idchamp_0].ToUpper()) // Controle du passage en RHS sur l'identifiant du sejour
+                                if (identSejourTemp != arrLigne[champIdSej].ToUpper()) // Controle du passage en RHS sur l'identifiant du sejour
                                 {
-                                    lstRHSPatient = ObtenirListeRHS(EtabEnCours.IdentSej, arrLigne[idchamp_0].ToUpper());
-                                    identSejourTemp = arrLigne[idchamp_0].ToUpper();
+                                    lstRHSPatient = ObtenirListeRHS(EtabEnCours.IdentSej, arrLigne[champIdSej].ToUpper());
+                                    identSejourTemp = arrLigne[champIdSej].ToUpper();
                                 }
                                 if (lstRHSPatient.Count <= 0) //patient non trouvé ou sans passage en unité médical, on retourne l'erreur de file active
                                 {
@@ -125,7 +125,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                                 else
                                 {
-                                    consoSIIPSSAC.IdentifiantSejour = arrLigne[idchamp_0].ToUpper();
+                                    consoSIIPSSAC.IdentifiantSejour = arrLigne[champIdSej].ToUpper();
                                 }
                             }
 
@@ -133,7 +133,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             #region Controler Num UM
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_1]))
+                            if (!this.controlChampNonNull(arrLigne[champNumUM]))
                             {
                                 // Erreur sur le champ Num UM, Champ obligatoire
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C01", Controle.LIB_F9_C01, strLigne, true, numLigne);
@@ -143,12 +143,12 @@ namespace Quatevia.ENCC.Aramis.Service
                             {
                                 // on cherche le SA corespondant au UM grâce à la table contenant uniquement les SA
                                 string numsaCorresp = string.Empty;
-                                SA sa = saSrv.RecupererSAParUM(EtabEnCours.FINESS, arrLigne[idchamp_1], false);
+                                SA sa = saSrv.RecupererSAParUM(EtabEnCours.FINESS, arrLigne[champNumUM], false);
                                 if (sa != null) { numsaCorresp = sa.Numero; }
 
                                 if (!string.IsNullOrEmpty(numsaCorresp))
                                 {
-                                    consoSIIPSSAC.NumeroUM = arrLigne[idchamp_1];
+                                    consoSIIPSSAC.NumeroUM = arrLigne[champNumUM];
                                     consoSIIPSSAC.NumSACCorresp = numsaCorresp;
                                 }
                                 else
@@ -164,20 +164,20 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             #region Présences
 
-                            if (!System.Text.RegularExpressions.Regex.IsMatch(arrLigne[idchamp_3], @"^([01]{7})$"))
+                            if (!System.Text.RegularExpressions.Regex.IsMatch(arrLigne[champPresences], @"^([01]{7})$"))
                             {
                                 // Erreur sur le champ Présences, Mauvais format
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C14", Controle.LIB_F9_C14, strLigne, false, numLigne);
                             }
 
-                            consoSIIPSSAC.JoursPresences = arrLigne[idchamp_3];
+                            consoSIIPSSAC.JoursPresences = arrLigne[champPresences];
 
                             #endregion
 
 
                             #region Controler Date séance
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_2]))
+                            if (!this.controlChampNonNull(arrLigne[champDate]))
                             {
                                 // Erreur sur le champ Date, Champ obligatoire
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C03", Controle.LIB_F9_C03, strLigne, true, numLigne);
@@ -186,7 +186,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             else
                             {
                                 DateTime date = DateTime.MinValue;
-                                if (!this.ControlerDate(arrLigne[idchamp_2], ref date))
+                                if (!this.ControlerDate(arrLigne[champDate], ref date))
                                 {
                                     // Erreur sur le champ Date
                                     this.AjouterErreurDsControl(ref this._dsControl, "CG003", Controle.LIB_CG003, strLigne, true, numLigne);
@@ -215,7 +215,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                             if (rhstemp.NumUm == consoSIIPSSAC.NumeroUM
                                                     && rhstemp.NumeroSemaine.StartsWith(consoSIIPSSAC.NumeroSemaine.ToString().PadLeft(2, '0')))
                                             {
-                                                if (string.Concat(rhstemp.JourneeHWE, rhstemp.JourneeWE) != arrLigne[idchamp_3])
+                                                if (string.Concat(rhstemp.JourneeHWE, rhstemp.JourneeWE) != arrLigne[champPresences])
                                                 {
                                                     // Erreur sur le champ Présences, Présence différente de celle de F03
                                                     RHSnonTrouve = true;
@@ -237,10 +237,10 @@ namespace Quatevia.ENCC.Aramis.Service
                                         else
                                         {
                                             consoSIIPSSAC.IdRhsCorresp = rhsCorresp.Id;
-                                            string idlidBoth = string.Concat(consoSIIPSSAC.IdentifiantSejour, "|", consoSIIPSSAC.NumeroUM, "|", consoSIIPSSAC.NumeroSemaine, "|", consoSIIPSSAC.JoursPresences);
-                                            if (lstIdConsoSIIPS.Contains(idlidBoth) == false)
+                                            string cleConsoSIIPS = string.Concat(consoSIIPSSAC.IdentifiantSejour, "|", consoSIIPSSAC.NumeroUM, "|", consoSIIPSSAC.NumeroSemaine, "|", consoSIIPSSAC.JoursPresences);
+                                            if (lstIdConsoSIIPS.Contains(cleConsoSIIPS) == false)
                                             {
-                                                lstIdConsoSIIPS.Add(idlidBoth);
+                                                lstIdConsoSIIPS.Add(cleConsoSIIPS);
                                             }
                                             else
                                             {
@@ -256,13 +256,13 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             #region Controler points SIIPS de base
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_4]))
+                            if (!this.controlChampNonNull(arrLigne[champPointsBase]))
                             {
                                 // Erreur sur le champ Points SIIPS de base, Champ obligatoire
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C04", Controle.LIB_F9_C04, strLigne, true, numLigne);
                                 erreurligne = true;
                             }
-                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[idchamp_4], @"^(1|4|10|20)$")))
+                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[champPointsBase], @"^(1|4|10|20)$")))
                             {
                                 // Erreur sur le champ Points SIIPS de base, Mauvais format
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C05", Controle.LIB_F9_C05, strLigne, true, numLigne);
@@ -270,19 +270,19 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else
                             {
-                                consoSIIPSSAC.PointSIIPSBase = Convert.ToInt32(arrLigne[idchamp_4]);
+                                consoSIIPSSAC.PointSIIPSBase = Convert.ToInt32(arrLigne[champPointsBase]);
                             }
                             #endregion
 
                             #region Controler points SIIPS technique
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_5]))
+                            if (!this.controlChampNonNull(arrLigne[champPointsTech]))
                             {
                                 // Erreur sur le champ Points SIIPS technique, Champ obligatoire
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C06", Controle.LIB_F9_C06, strLigne, true, numLigne);
                                 erreurligne = true;
                             }
-                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[idchamp_5], @"^(1|4|10|20)$")))
+                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[champPointsTech], @"^(1|4|10|20)$")))
                             {
                                 // Erreur sur le champ Points SIIPS technique, Mauvais format
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C07", Controle.LIB_F9_C07, strLigne, true, numLigne);
@@ -290,20 +290,20 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else
                             {
-                                consoSIIPSSAC.PointSIIPSTechnique = Convert.ToInt32(arrLigne[idchamp_5]);
+                                consoSIIPSSAC.PointSIIPSTechnique = Convert.ToInt32(arrLigne[champPointsTech]);
                             }
 
                             #endregion
 
                             #region Controler points SIIPS relationnel
 
-                            if (!this.controlChampNonNull(arrLigne[idchamp_6]))
+                            if (!this.controlChampNonNull(arrLigne[champPointsRel]))
                             {
                                 // Erreur sur le champ Points SIIPS relationnel, Champ obligatoire
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C08", Controle.LIB_F9_C08, strLigne, true, numLigne);
                                 erreurligne = true;
                             }
-                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[idchamp_6], @"^(1|4|10|20)$")))
+                            else if (!this.controlechamp(new ChampFormat("", 0, 0, DbType.Int32, arrLigne[champPointsRel], @"^(1|4|10|20)$")))
                             {
                                 // Erreur sur le champ Points SIIPS relationnel, Mauvais format
                                 this.AjouterErreurDsControl(ref this._dsControl, "F9-C09", Controle.LIB_F9_C09, strLigne, true, numLigne);
@@ -311,7 +311,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else
                             {
-                                consoSIIPSSAC.PointSIIPSRelationel = Convert.ToInt32(arrLigne[idchamp_6]);
+                                consoSIIPSSAC.PointSIIPSRelationel = Convert.ToInt32(arrLigne[champPointsRel]);
                             }
                             #endregion
 
@@ -359,10 +359,10 @@ namespace Quatevia.ENCC.Aramis.Service
 
                     int numeroSemaine = Convert.ToInt32(rhs.NumeroSemaine.Substring(0, 2));
 
-                    string idlidBoth = string.Concat(identpatient, "|", rhs.NumUm, "|", numeroSemaine, "|", rhs.JourneeHWE, rhs.JourneeWE);
+                    string cleConsoSIIPS = string.Concat(identpatient, "|", rhs.NumUm, "|", numeroSemaine, "|", rhs.JourneeHWE, rhs.JourneeWE);
 
 
-                    if (lstIdConsoSIIPS.Contains(idlidBoth) == false)
+                    if (lstIdConsoSIIPS.Contains(cleConsoSIIPS) == false)
                     {
                         tmpnumline--;
                         this.AjouterErreurDsControl(ref this._dsControl, "F9-C13", Controle.LIB_F9_C13, "Ident. séjour : " + identpatient + ", UM : " + rhs.NumUm + ", N° semaine : " + numeroSemaine + ", journées de présence : " + rhs.JourneeHWE + rhs.JourneeWE, true, tmpnumline);

@@ -185,15 +185,15 @@ namespace Quatevia.ENCC.Aramis.Service
                 //F10_C06-Tous les SAMT doivent être présents dans le fichier
                 foreach (SA sa in lstSaTxt)
                 {
-                    bool isSaInRejected = false;
+                    bool isSaPresent = false;
                     foreach(string s in lstSaAppres)
                     {
                         if (sa.Numero == s)
                         {
-                            isSaInRejected = true;
+                            isSaPresent = true;
                         }
                     }
-                    if (!isSaInRejected)
+                    if (!isSaPresent)
                     {
                         numero = numero - 1;
                         base.AjouterErreurDsControl(ref _dsControl, "F10-C06", Controle.LIB_F10_C06, sa.Numero, false, numero);
@@ -311,7 +311,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist(RequeteSSR.TABLE_CONSOSAMTP))
                 {
-                    return TransformeEnListConsouosamtp((List<List<object>>)Etat.BaseEtab.Selection(RequeteSSR.SELECT_CONSOSAMTP));
+                    return TransformeEnListConsouosamtp(Etat.BaseEtab.Selection(RequeteSSR.SELECT_CONSOSAMTP));
                 }
                 else
                 {

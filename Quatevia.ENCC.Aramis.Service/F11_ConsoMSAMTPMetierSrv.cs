@@ -559,9 +559,9 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 errfichier = true;
             }
-            catch (Exception especp)
+            catch (Exception ex)
             {
-                throw new AramisException(especp, "ControleFichier");
+                throw new AramisException(ex, "ControleFichier");
             }
             finally
             {

@@ -439,8 +439,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     RHASrv srvRha = new RHASrv();
                     foreach (ConsoSIIPSSAC val in listeSIIPS)
                     {
-                        RHA rhs = null;
-                        rhs = srvRha.RecupererRHA(val.IdRhsCorresp);
+                        RHA rhs = srvRha.RecupererRHA(val.IdRhsCorresp);
                         String date = "";
                         if (val.Date != default(DateTime))
                         {
@@ -480,8 +479,8 @@ namespace Quatevia.ENCC.Aramis.Service
 
                 if (_listeFicImp[8].ImportOK)
                 {
-                    F10_ConsoUOSAMTPSrv srvConsoUOSASMTP = new F10_ConsoUOSAMTPSrv();
-                    List<ConsoUOSAMTP> listeConsoUOSAMTP = srvConsoUOSASMTP.RecupererTous();
+                    F10_ConsoUOSAMTPSrv srvConsoUOSAMTP = new F10_ConsoUOSAMTPSrv();
+                    List<ConsoUOSAMTP> listeConsoUOSAMTP = srvConsoUOSAMTP.RecupererTous();
 
                     foreach (ConsoUOSAMTP val in listeConsoUOSAMTP)
                     {

@@ -63,17 +63,17 @@ namespace Quatevia.ENCC.Aramis.Service
                 while ((s = ff.ReadLine()) != null)
                 {
                     compteur++;
-                    bool tmp = true;
-                    string type = "";
-                    string TyperHs = "";
-                    type = s.Length >= 121 ? s.Substring(115, 6) : String.Empty;
-                    TyperHs = s.Length >= 138 ? s.Substring(132, 6) : String.Empty;
+                    bool anneeValide = true;
+                    string semaineAnnee = "";
+                    string typeRhs = "";
+                    semaineAnnee = s.Length >= 121 ? s.Substring(115, 6) : String.Empty;
+                    typeRhs = s.Length >= 138 ? s.Substring(132, 6) : String.Empty;
                     int annee = 0;
-                    if (((type != String.Empty) && !int.TryParse(type.Substring(2, 4), out annee)) || (annee < Etat.ANNEE_EN_COURS))
-                        tmp = false;
-                    if (tmp == true)
+                    if (((semaineAnnee != String.Empty) && !int.TryParse(semaineAnnee.Substring(2, 4), out annee)) || (annee < Etat.ANNEE_EN_COURS))
+                        anneeValide = false;
+                    if (anneeValide == true)
                     {
-                        if (TyperHs.ToString() != "RHSABS")
+                        if (typeRhs != "RHSABS")
                         {
                             for (int i = 0; i < format.ChampFormat.Count; i++)
                             {

@@ -563,8 +563,8 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (!string.IsNullOrEmpty(listeDates))
                 {
                     var dates = listeDates.Split(';');
-                    var datePremiere = dates[dates.Length - 2];
-                    datePresence = new DateTime(Convert.ToInt32(datePremiere.Substring(0, 4)), Convert.ToInt32(datePremiere.Substring(4, 2)), Convert.ToInt32(datePremiere.Substring(6, 2)));
+                    var dateDerniere = dates[dates.Length - 2];
+                    datePresence = new DateTime(Convert.ToInt32(dateDerniere.Substring(0, 4)), Convert.ToInt32(dateDerniere.Substring(4, 2)), Convert.ToInt32(dateDerniere.Substring(6, 2)));
                 }
             }
             catch (Exception e)
@@ -656,7 +656,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     }
                     if (rhs[11] != System.DBNull.Value)
                     {
-                        rhsitem.DatesPresences = System.Convert.ToString(rhs[11].ToString());
+                        rhsitem.DatesPresences = rhs[11].ToString();
                     }
                     listerhs.Add(rhsitem);
                 }
@@ -700,7 +700,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     }
                     if (rhs[11] != System.DBNull.Value)
                     {
-                        rhsitem.DatesPresences = System.Convert.ToString(rhs[11].ToString());
+                        rhsitem.DatesPresences = rhs[11].ToString();
                     }
 
                     string clé = rhsitem.NumsejourSSR;

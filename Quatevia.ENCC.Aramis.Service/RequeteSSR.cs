@@ -133,7 +133,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public const string TABLE_CSARRMODULATEUR = "CSARRMODULATEUR";
         public const string CREATION_TABLE_CSARRMODULATEUR = "CREATE TABLE IF NOT EXISTS CSARRMODULATEUR (CSARR TEXT, Modulateur TEXT);";
         public const string INSERTION_CSARRMODULATEUR = "INSERT INTO CSARRMODULATEUR (CSARR, Modulateur) VALUES (TRIM(@CSARR), TRIM(@Modulateur));";
-        public const string SELECT_CSARRMODUALTEUR = "SELECT CSARR, Modulateur FROM CSARRMODULATEUR;";
+        public const string SELECT_CSARRMODULATEUR = "SELECT CSARR, Modulateur FROM CSARRMODULATEUR;";
         public const string TABLE_UCD = "UCD";
         public const string CREATE_TABLE_UCD = "CREATE TABLE IF NOT EXISTS UCD (code TEXT);";
         public const string INSERTION_UCD = "INSERT INTO UCD (code) VALUES (TRIM(@Code));";

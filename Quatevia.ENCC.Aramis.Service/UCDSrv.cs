@@ -89,7 +89,7 @@ namespace Quatevia.ENCC.Aramis.Service
         {
           this._listeUCD = new List<string>();
 
-          List<List<object>> listRses = (List<List<object>>)AramisBase.SERVICE.Etat.BaseMain.Selection("select code from UCD");
+          List<List<object>> listRses = AramisBase.SERVICE.Etat.BaseMain.Selection("select code from UCD");
 
           foreach (List<object> list in listRses)
           {
