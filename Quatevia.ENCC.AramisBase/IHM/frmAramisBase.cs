@@ -117,6 +117,7 @@ namespace Quatevia.ENCC.AramisBase.IHM
             {
                 //Gestion du verrou utilisateur
                 GererVerrouUtilisateur(true);
+                if (Etat.ConflitUtilisateur) return;
                 
                 TreeViewMenu ltvMenu = TreeViewMenu.GetInstance();
 
@@ -283,14 +284,14 @@ namespace Quatevia.ENCC.AramisBase.IHM
                         "ATTENTION : la suppression du conflit utilisateur est a utiliser seulement si vous avez la certitude que la personne concernée ne travaille plus sur les données du logiciel.\nSinon des incohérences et des écrasements de données pourraient survenir.\n\nEtes vous certains de vouloir continuer ?"))
                     {
                         Etat.ConflitUtilisateur = true;
-                        this.Close();
+                        this.BeginInvoke(new Action(this.Close));
                         return;
                     }
                 }
                 else
                 {
                     Etat.ConflitUtilisateur = true;
-                    this.Close();
+                    this.BeginInvoke(new Action(this.Close));
                     return;
                 }
             }

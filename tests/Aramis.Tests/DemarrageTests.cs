@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -24,32 +25,35 @@ namespace Aramis.Tests
 
         [Theory]
         [InlineData(@"POSTE\autre", "Conflit utilisateur", @"POSTE\autre")]
-        [InlineData("", null, null)]
-        [InlineData(null, null, null)]
+        [InlineData("", "Bienvenue", null)]
+        [InlineData(null, "Bienvenue", null)]
         public void VerrouDUnAutreUtilisateurSignaleEtLeSienEffaceALaSortie(string verrouEnPlace, string boiteAttendue, string verrouGarde)
         {
             string moi = WindowsIdentity.GetCurrent().Name;
             Etat.ConflitUtilisateur = false;
+            Etat.MenuXMLDefinition = "<menu titre=\"Enquête ENC SSR\" />";
             new ParamSrv().EnregistrerUtilEnCours(verrouEnPlace ?? moi);
             frmAramisBase fenetre = new frmAramisBase();
-            string boite = null;
+            Appeler(fenetre, "InitializeComponent");
+            string boite = null, verrouPendant = null;
             using (Timer minuterie = new Timer { Interval = 200 })
             {
                 minuterie.Tick += (s, e) =>
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != fenetre && f.Visible).ToList())
+                    List<Form> boites = Application.OpenForms.Cast<Form>().Where(f => f != fenetre && f.Visible).ToList();
+                    foreach (Form f in boites)
                     {
                         boite = f.Text;
+                        verrouPendant = verrouPendant ?? new ParamSrv().ObtenirUtilEnCours();
                         f.Close();
                     }
+                    if (boites.Count == 0 && fenetre.Visible) fenetre.Close();
                 };
                 minuterie.Start();
-                Appeler(fenetre, "GererVerrouUtilisateur", true);
+                Application.Run(fenetre);
             }
             Assert.Equal(boiteAttendue, boite);
-            Assert.Equal(verrouGarde ?? moi, new ParamSrv().ObtenirUtilEnCours());
-
-            Appeler(fenetre, "Aramis_FormClosed", fenetre, new FormClosedEventArgs(CloseReason.UserClosing));
+            Assert.Equal(verrouGarde ?? moi, verrouPendant);
             Assert.Equal(verrouGarde ?? "", new ParamSrv().ObtenirUtilEnCours());
         }
 
