@@ -393,6 +393,11 @@ namespace Quatevia.ENCC.AramisBase.IHM
 
                 //Refixer le verrou utilisateur en base
                 GererVerrouUtilisateur(false);
+                if (Etat.ConflitUtilisateur)
+                {
+                    Application.Exit();
+                    return;
+                }
 
                 TreeViewMenu.GetInstance().RechargerUserControle();
 
